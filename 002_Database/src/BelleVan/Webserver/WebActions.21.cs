@@ -1,0 +1,136 @@
+using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json;
+using RestSharp;
+using Serilog;
+using SilkroadSecurityAPI.Message;
+using BelleVan.Database.Context;
+using BelleVan.Database.Models;
+using WatsonWebserver;
+using WatsonWebserver.Core;
+using static BelleVan.Database.Parameters.UserParameters;
+using static BelleVan.Database.Parameters.ChargesParameters;
+using static BelleVan.Database.Parameters.OrderParameters;
+using static BelleVan.Database.Parameters.PagesParameters;
+using static BelleVan.Database.Parameters.LegalFilesParameters;
+using static BelleVan.Database.Parameters.AdminPagesParameters;
+using static BelleVan.Database.Parameters.MessagesParameters;
+using static BelleVan.Database.Parameters.NewsFeedParameters;
+using static BelleVan.Database.Parameters.ChatGmParameters;
+using System.Threading.Channels;
+using BelleVan.Database.DTOs;
+using BelleVan.Database.DTOs.Users;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Text.Json;
+using static System.Collections.Specialized.BitVector32;
+using MailKit;
+using MimeKit;
+using MailKit.Net.Smtp;
+using MailKit.Security;
+using BelleVan.Webserver.Models;
+using Microsoft.AspNetCore.Http;
+using System.Net.Http.Headers;
+using Microsoft.AspNetCore.Http.HttpResults;
+using System.Security.Claims;
+using JwtRegisteredClaimNames = System.IdentityModel.Tokens.Jwt.JwtRegisteredClaimNames;
+using Microsoft.IdentityModel.Tokens;
+using System.IdentityModel.Tokens.Jwt;
+using Microsoft.Identity.Client;
+using Newtonsoft.Json.Linq;
+using IdentityModel.OidcClient;
+using System.Security.Policy;
+using Org.BouncyCastle.Crypto.Signers;
+using Newtonsoft.Json.Converters;
+using static BelleVan.Webserver.Models.DTOs;
+using static Microsoft.EntityFrameworkCore.DbLoggerCategory;
+using Microsoft.EntityFrameworkCore.ChangeTracking;
+using StriderClient.Webserver.Interface;
+using System.Drawing.Imaging;
+using System.Net;
+using System.Drawing.Drawing2D;
+using static System.Net.WebRequestMethods;
+using System.Data;
+using static BelleVan.Webserver.ModalDTOs;
+using System.Text.Encodings.Web;
+using WhatsAppApi.Helper;
+using WhatsAppApi;
+using BelleVan.Database.Parameters;
+using static Vanguard.Database.ModuleService.WHATSAPP_Service;
+using Stripe;
+using static BelleVan.Webserver.StripeDTOs;
+using Quartz.Impl;
+using Quartz;
+using BelleVan.Webserver.QuartzService;
+using static BelleVan.Webserver.WebEndpoints;
+using BelleVan.Webserver.Models.DTOs;
+using System.Text.Json.Nodes;
+using SilkroadSecurityAPI;
+using QuartzResult = Vanguard.Server.Webserver.QuartzScheduleResult;
+
+namespace BelleVan.Webserver
+{
+    public static partial class WebActions
+    {
+        #region Pages
+
+        #region GetPagesNav GET
+        /// <summary>
+        /// Returns every active page's title and slug as JSON for the navigation menu; takes no
+        /// parameters or authentication checks.
+        /// </summary>
+        public static async Task GetPagesNav(this HttpContextBase ctx)
+        {
+            // The context is disposed at the end of the try block, before the catch runs, so the
+            // catch must not touch it.
+            try
+            {
+                using VanGuard _dbContext = new();
+                // Ordering runs in the database before the projection, so the menu comes back
+                // sorted by title; an empty table yields an empty Result array, not an error.
+                var posts =await  _dbContext.WebPages
+                    .Where(p => p.IsActive == true)
+                    .OrderBy(p => p.Title)
+                    .Select(p => new
+                    {
+                        Title = p.Title,
+                        Slug = p.Slug
+                    })
+                    .ToListAsync();
+
+                ctx.Response.StatusCode = 200;
+                // Status code must be set before Send, since Send writes the headers with whatever
+                // status is current at that moment.
+                await ctx.Response.Send(JsonConvert.SerializeObject(new
+                {
+                    Code = 200,
+                    Result = posts
+                }));
+            }
+            catch (Exception ex)
+            {
+                // Only the exception message is logged, so stack traces are lost; the client never
+                // sees exception details, just a fixed 500 body.
+                Log.Error($"GetPagesNav Error: {ex.Message}");
+                // If Send had already started before the failure, setting the status here may not
+                // reach the client.
+                ctx.Response.StatusCode = 500;
+                await ctx.Response.Send(JsonConvert.SerializeObject(new { Code = 500, Message = "Internal Server Error" }));
+            }
+        }
+        #endregion
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Outcome of an email send: SuccessMessage or ErrorMessage is expected to be filled to match
+    /// Success.
+    /// </summary>
+    public class emailResult
+    {
+        public bool Success { get; set; }
+        public string? SuccessMessage { get; set; }
+        public string? ErrorMessage { get; set; }
+    }
+}

@@ -1,0 +1,164 @@
+using System.Text.Json;
+using System.Xml.Serialization;
+using Database.Silkroad.TbAccount;
+using Database.SILKROAD_R_ACCOUNT;
+using MailKit.Net.Smtp;
+using Microsoft.EntityFrameworkCore;
+using MimeKit;
+using Newtonsoft.Json;
+using Quartz;
+using RestSharp;
+using Serilog;
+using SilkroadSecurityAPI;
+using BelleVan.Database.Context;
+using BelleVan.Database.Models;
+using BelleVan.Manager;
+using BelleVan.NetworkData;
+using WatsonWebserver;
+using WatsonWebserver.Core;
+
+namespace BelleVan.Webserver;
+
+public static partial class WebActions
+{
+    // --- FAWATERK ---
+
+    private static async Task InitFawaterk(HttpContextBase ctx, UserSession session,
+        _DonateProviders provider, DonatePackageDto package)
+    {
+        try
+        {
+            dynamic config = JsonConvert.DeserializeObject(provider.Config);
+            string apiKey = config.ApiKey;
+            string endpoint = config.Endpoint;
+            string currency = config.Currency;
+
+            string email = "";
+            using (var account = new SILKROAD_R_ACCOUNT())
+            {
+                var u = await account.TbUsers.FirstOrDefaultAsync(x => x.Jid == session.Jid);
+                email = u?.Email ?? "";
+            }
+
+            var baseUrl = GetBaseUrl(ctx);
+
+            var payload = new
+            {
+                cartTotal = package.Price,
+                currency = currency,
+                buyer = new { name = session.Username, email = email, phone = "01000000000" },
+                redirectionUrls = new
+                {
+                    successUrl = baseUrl + "/dashboard?tab=donation&status=success&provider=Fawaterk",
+                    failUrl = baseUrl + "/dashboard?tab=donation&status=failed",
+                    pendingUrl = baseUrl + "/dashboard?tab=donation&status=pending"
+                },
+                cartItems = new[]
+                {
+                    new { name = package.Name, price = package.Price, quantity = 1 }
+                }
+            };
+
+            var content = new StringContent(JsonConvert.SerializeObject(payload), System.Text.Encoding.UTF8,
+                "application/json");
+            _httpClient.DefaultRequestHeaders.Authorization =
+                new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", apiKey);
+
+            var resp = await _httpClient.PostAsync(endpoint + "/api/v2/createInvoiceLink", content);
+            var respStr = await resp.Content.ReadAsStringAsync();
+            dynamic respJson = JsonConvert.DeserializeObject(respStr);
+
+            if (resp.IsSuccessStatusCode && respJson.data != null)
+            {
+                string url = respJson.data.url;
+                string invoiceId = respJson.data.invoiceId;
+
+                using (var van = new VanGuard())
+                {
+                    van.DonateLogs.Add(new DonateLog()
+                    {
+                        TransactionId = invoiceId.ToString(),
+                        Provider = "Fawaterk",
+                        Status = "Pending",
+                        Amount = package.Price,
+                        Silk = package.Silk,
+                        Description = $"Wait for {package.Silk} Silk",
+                        JID = session.Jid,
+                        IpAddress = ctx.Request.Source.IpAddress
+                    });
+                    await van.SaveChangesAsync();
+                    await ctx.Response.Send(JsonConvert.SerializeObject(new
+                        { status = 200, data = new { redirectUrl = url } }));
+                }
+            }
+            else
+            {
+                Log.Error($"Fawaterk Init Error: {respStr}");
+                ctx.Response.StatusCode = 500;
+                await ctx.Response.Send(JsonConvert.SerializeObject(new
+                    { status = 500, message = "Fawaterk Error" }));
+            }
+        }
+        catch (Exception ex)
+        {
+            Log.Error($"InitFawaterk Error: {ex}");
+            ctx.Response.StatusCode = 500;
+            await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 500, message = "Internal Error" }));
+        }
+    }
+
+    private static async Task CallbackFawaterk(HttpContextBase ctx)
+    {
+        try
+        {
+            string invoiceId = null;
+            if (ctx.Request.Url.Parameters["invoice_id"] != null)
+                invoiceId = ctx.Request.Url.Parameters["invoice_id"];
+            else if (ctx.Request.Query.Elements["invoice_id"] != null)
+                invoiceId = ctx.Request.Query.Elements["invoice_id"];
+
+            if (string.IsNullOrEmpty(invoiceId))
+            {
+                var baseUrl = GetBaseUrl(ctx);
+                ctx.Response.StatusCode = 302;
+                ctx.Response.Headers.Add("Location", baseUrl + "/dashboard?tab=donation");
+                await ctx.Response.Send("");
+                return;
+            }
+
+            using (var van = new VanGuard())
+            {
+                var log = await van.DonateLogs.FirstOrDefaultAsync(l => l.TransactionId == invoiceId && l.Status == "Pending");
+                if (log != null)
+                {
+                    log.Status = "Success";
+                    await GiveSilk(log.JID, log.Silk, 0);
+                    await van.SaveChangesAsync();
+
+                    var baseUrl = GetBaseUrl(ctx);
+                    ctx.Response.StatusCode = 302;
+                    ctx.Response.Headers.Add("Location", baseUrl + "/dashboard?tab=donation&status=success");
+                    await ctx.Response.Send("");
+                }
+                else
+                {
+                    var baseUrl = GetBaseUrl(ctx);
+                    ctx.Response.StatusCode = 302;
+                    ctx.Response.Headers.Add("Location", baseUrl + "/dashboard?tab=donation");
+                    await ctx.Response.Send("");
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            Log.Error($"CallbackFawaterk Error: {ex}");
+            ctx.Response.StatusCode = 500;
+            await ctx.Response.Send("Error");
+        }
+    }
+
+    private static async Task WebhookFawaterk(HttpContextBase ctx)
+    {
+        await ctx.Response.Send("OK");
+    }
+}

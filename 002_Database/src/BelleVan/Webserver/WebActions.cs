@@ -1,0 +1,34 @@
+using RestSharp;
+using SilkroadSecurityAPI;
+using Newtonsoft.Json;
+using System;
+using System.Linq;
+using WatsonWebserver;
+using WatsonWebserver.Core;
+using BelleVan.Helpers;
+
+namespace BelleVan.Webserver
+{
+    /// <summary>
+    /// Handles web actions & responses for SRO Webserver.
+    /// </summary>
+    public static partial class WebActions
+    {
+        // Verifies an admin from a token header
+        private static bool IsAdmin(HttpContextBase ctx)
+        {
+            // A missing or empty Admin-Token header fails at once, before any session lookup.
+            string token = ctx.Request.Headers["Admin-Token"];
+            if (string.IsNullOrEmpty(token)) return false;
+
+            if (_activeTokens.TryGetValue(token, out UserSession s))
+            {
+                // Both checks must pass: a token whose session has passed its expiry is refused
+                // even if marked admin, and a live non-admin session is refused too.
+                if (s.Expiry > DateTime.Now && s.IsAdmin)
+                    return true;
+            }
+            return false;
+        }
+    }
+}

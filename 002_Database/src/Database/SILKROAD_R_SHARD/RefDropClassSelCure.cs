@@ -1,0 +1,38 @@
+namespace Database.SILKROAD_R_SHARD;
+
+public partial class RefDropClassSelCure
+{
+    /// <summary>
+    /// There are fourteen float group columns. This class does not require them to be non-negative
+    /// or to add up to one.
+    /// </summary>
+    public int MonLevel { get; set; }
+
+    public float ProbGroup1 { get; set; }
+
+    public float ProbGroup2 { get; set; }
+
+    public float ProbGroup3 { get; set; }
+
+    public float ProbGroup4 { get; set; }
+
+    public float ProbGroup5 { get; set; }
+
+    public float ProbGroup6 { get; set; }
+
+    public float ProbGroup7 { get; set; }
+
+    public float ProbGroup8 { get; set; }
+
+    public float ProbGroup9 { get; set; }
+
+    public float ProbGroup10 { get; set; }
+
+    public float ProbGroup11 { get; set; }
+
+    public float ProbGroup12 { get; set; }
+
+    public float ProbGroup13 { get; set; }
+
+    public float ProbGroup14 { get; set; }
+}

@@ -1,0 +1,23 @@
+namespace Database.SILKROAD_R_SHARD;
+
+public partial class RefDropClassSelRecover
+{
+    /// <summary>
+    /// Seven float group columns, with no range or sum enforced here.
+    /// </summary>
+    public int MonLevel { get; set; }
+
+    public float ProbGroup1 { get; set; }
+
+    public float ProbGroup2 { get; set; }
+
+    public float ProbGroup3 { get; set; }
+
+    public float ProbGroup4 { get; set; }
+
+    public float ProbGroup5 { get; set; }
+
+    public float ProbGroup6 { get; set; }
+
+    public float ProbGroup7 { get; set; }
+}

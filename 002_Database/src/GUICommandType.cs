@@ -1,0 +1,32 @@
+using API.Server;
+
+using Database;
+
+using Microsoft.Data.SqlClient;
+
+using System.Buffers;
+using System.Net.Sockets;
+
+/// <summary>
+/// Values count up from 0 in declaration order, so inserting or reordering members renumbers every
+/// member after it.
+/// </summary>
+internal enum GUICommandType
+{
+    PvPMatchingWinner,
+    UniqueMatchingWinner,
+    OnDisconnect,
+    OnKill,
+    LuckyPartyNumber,
+    Survival,
+    xx,
+    OnUniqueKilled,
+    Trivia,
+    UpdateShardPosition,
+    OnPlayerDie,
+    RealTimeQuery,
+    ModulesPing,
+    OTPVerification,
+    PushLog,
+    DDosProtection
+}
