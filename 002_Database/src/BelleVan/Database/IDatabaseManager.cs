@@ -1,0 +1,6 @@
+namespace BelleVan.Database;
+
+public interface IDatabaseManager
+{
+    bool CheckConnection();
+}
