@@ -244,7 +244,7 @@ public partial class VanGuard : DbContext
     public virtual DbSet<_WebPVPKillsLog> WebPVPKillsLogs { get; set; }
     public virtual DbSet<_WebJobKillsLog> WebJobKillsLogs { get; set; }
     public virtual DbSet<_WebLatestGlobals> WebLatestGlobals { get; set; }
-    public virtual DbSet<GameServerMacroUseLimitation> GameServerMacroUseLimitations { get; set; }
+    public virtual DbSet<global::Database.VanGuard.GameServerMacroUseLimitation> GameServerMacroUseLimitations { get; set; }
     public virtual DbSet<global::Database.VanGuard._GameServerJobbingExportDetails> GameServerJobbingExportDetails { get; set; }
     public virtual DbSet<global::Database.VanGuard._GatewaySecurityTools> GatewaySecurityTools { get; set; }
     public virtual DbSet<global::Database.VanGuard._GatewayGMSecurity> GatewayGMSecurity { get; set; }

@@ -1,0 +1,6 @@
+namespace Database.VanGuard;
+
+public partial class SharedGlobalColorConfig
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Database.VanGuard;
+
+public partial class TempBrdatum
+{
+    public int Id { get; set; }
+}

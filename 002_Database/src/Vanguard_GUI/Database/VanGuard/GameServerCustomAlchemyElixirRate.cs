@@ -1,0 +1,12 @@
+namespace Vanguard_GUI.Database.VanGuard
+{
+    public class GameServerCustomAlchemyElixirRate
+    {
+        public GameServerCustomAlchemyElixirRate()
+        {
+
+        }
+
+        public int ID { get; set; }
+    }
+}
