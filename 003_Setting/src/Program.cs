@@ -48,7 +48,7 @@ class Program
     }
 
     static string BuildDownloadUrl(string version)
-        => $"https://updates.example/files/updates/update-package-{version}.zip";
+        => $"{Setting.SettingsManager.Settings.UpdateServerAddress}/files/updates/update-package-{version}.zip";
 
 
     static async Task DownloadAndExtractUpdate(string zipUrl, string zipPath, string extractTo)

@@ -21,6 +21,9 @@ namespace Setting
         //Update Path for Update Engine
         public ServerPaths UpdatePaths { get; set; }
 
+        //Base address of the update server the packages are downloaded from
+        public string UpdateServerAddress { get; set; }
+
         //Allow to Verify Mail
         public bool AllowPortalVerification { get; set; }
 
@@ -80,6 +83,8 @@ namespace Setting
 
             BillingIP = "127.0.0.1";
             BillingPort = 18080;
+
+            UpdateServerAddress = "https://updates.example";
 
             UpdatePaths = new ServerPaths() { GameServer = new List<string> { }, AgentServer = new List<string> { }, GlobalManager = "C:\\Silkroad\\GlobalManager", DownloadServer = "C:\\Silkroad\\DownloadServer", Smc = "C:\\Silkroad\\SMC", ShardManager = "C:\\Silkroad\\ShardManager", GatewayServer = "C:\\Silkroad\\GatewayServer" };
 
