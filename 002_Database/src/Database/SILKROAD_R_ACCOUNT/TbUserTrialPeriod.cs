@@ -1,0 +1,6 @@
+namespace Database.SILKROAD_R_ACCOUNT;
+
+public partial class TbUserTrialPeriod
+{
+    public int Jid { get; set; }
+}
