@@ -9,8 +9,6 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using BelleVan;
 
-using static API.Server.Configuration;
-using static API.ServerAPIMisc;
 
 
 /// <summary>

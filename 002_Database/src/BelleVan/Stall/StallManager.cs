@@ -2,7 +2,6 @@ using Microsoft.EntityFrameworkCore;
 using RestSharp;
 using Serilog;
 using SilkroadSecurityAPI;
-using Stall.Packets;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using System.Text;
 using System.Threading.Tasks;
 using BelleVan.Database.Context;
 using BelleVan.Webserver;
-using VanguardRPC.Handlers.Web;
 using Vanguard_GUI.Database.VanGuard;
 
 namespace BelleVan.Stall
