@@ -1,0 +1,11 @@
+namespace BelleVan.Crontimer
+{
+    /// <summary>
+    /// Values of GameServerOnlinePlayerStatus.Status; UpdateStatics and the web pages count a
+    /// player as online with the literal 1.
+    /// </summary>
+    public enum PlayerOnlineStatus
+    {
+        Online = 1
+    }
+}
