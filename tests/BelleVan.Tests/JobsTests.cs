@@ -3,6 +3,11 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using BelleVan.Crontimer;
+using BelleVan.Crontimer.Events;
+using BelleVan.Database;
+using Quartz;
+using Quartz.Impl;
+using Quartz.Spi;
 using Serilog;
 using Serilog.Core;
 using Serilog.Events;
@@ -30,6 +35,93 @@ namespace BelleVan.Tests
         public JobsTests()
         {
             Log.Logger = new LoggerConfiguration().MinimumLevel.Verbose().WriteTo.Sink(_log).CreateLogger();
+            // The program's connection strings, pointed at a port where no SQL Server listens.
+            SettingsManager.Settings = new Settings();
+            DatabaseManager.VanGuardConnectionString = "data source=127.0.0.1,1;initial catalog=VanGuard;Connect Timeout=3;Encrypt=False;";
+            DatabaseManager.SroVtShardConnectionString = "data source=127.0.0.1,1;initial catalog=SILKROAD_R_SHARD;Connect Timeout=3;Encrypt=False;";
+        }
+
+        /// <summary>
+        /// The context Quartz hands a job when its trigger fires, with the job data the start gives.
+        /// </summary>
+        private static IJobExecutionContext Fire(IJob job, int? id = null)
+        {
+            var detail = JobBuilder.Create(job.GetType()).Build();
+            if (id != null)
+                detail.JobDataMap["Id"] = id.Value;
+            var trigger = (IOperableTrigger)TriggerBuilder.Create().StartNow().Build();
+            return new JobExecutionContextImpl(null, new TriggerFiredBundle(detail, trigger, null, false, DateTimeOffset.UtcNow, null, null, null), job);
+        }
+
+        public static TheoryData<IJob> JobsWithTheirOwnCatch => new() { new EventExecuter(), new JackPot(), new MacroLimitReset(), new MacroLimitTracker(), new UpdateStatics() };
+
+        [Theory]
+        [MemberData(nameof(JobsWithTheirOwnCatch))]
+        public async Task JobWithoutADatabaseAnswersThroughItsOwnCatch(IJob job)
+        {
+            await job.Execute(Fire(job, 8));
+        }
+
+        [Fact]
+        public async Task TaskSchedulerLooksUpItsRowOutsideItsTry()
+        {
+            // The row lookup precedes the try, so a missing database reaches the scheduler.
+            var job = new BelleVan.Crontimer.Events.TaskScheduler();
+            await Assert.ThrowsAnyAsync<Exception>(() => job.Execute(Fire(job, 1)));
+        }
+
+        [Fact]
+        public async Task UpdateStaticsSlotsAreSeededCopiedAndKeptWhenTheCountFails()
+        {
+            UpdateStatics.InitializeAll(7);
+            var snapshot = UpdateStatics.GetSnapshot();
+            Assert.Equal(Enumerable.Repeat(7, 60), snapshot);
+
+            // A snapshot is a copy.
+            snapshot[0] = 99;
+            Assert.Equal(7, UpdateStatics.GetSnapshot()[0]);
+
+            // A run whose count fails leaves every slot, the current minute's and the later ones.
+            await new UpdateStatics().Execute(Fire(new UpdateStatics()));
+            Assert.Equal(Enumerable.Repeat(7, 60), UpdateStatics.GetSnapshot());
+            Assert.Contains(_log.Events, e => e.Level == LogEventLevel.Error);
+        }
+
+        [Fact]
+        public async Task MatchingWinnerWakesOneWaitingMatchWithTheWinner()
+        {
+            string seen = null;
+            var match = Task.Run(() => { if (MatchingPvP.eventWaitHandle.WaitOne(10000)) seen = MatchingPvP.winner; });
+
+            // CommandExecutor, PvPMatchingWinner
+            MatchingPvP.winner = "Winner16";
+            MatchingPvP.eventWaitHandle.Set();
+
+            await match;
+            Assert.Equal("Winner16", seen);
+            // The signal was used up by the match that woke.
+            Assert.False(MatchingPvP.eventWaitHandle.WaitOne(0));
+        }
+
+        [Fact]
+        public async Task OnDisconnectCleanupWithoutADatabaseLogsAndGoesOn()
+        {
+            // CommandExecutor, OnDisconnect: both awaited with no catch around them.
+            await MatchingPvP.OnPlayerDisconnect(5);
+            await MatchingUnique.OnPlayerDisconnect(5);
+
+            Assert.Equal(2, _log.Events.Count(e => e.Level == LogEventLevel.Error));
+        }
+
+        [Fact]
+        public async Task RealTimeQueryIsQueuedAndAFailureIsLogged()
+        {
+            // CommandExecutor, RealTimeQuery: AddQuery returns before the query runs.
+            RunTimeQueryExecutor.AddQuery("EXEC _ShardManagerJackpotWinners @param", "5");
+
+            for (int i = 0; i < 100 && !Logged(LogEventLevel.Error, "Run-time query [EXEC _ShardManagerJackpotWinners @param] failed"); i++)
+                await Task.Delay(100);
+            Assert.True(Logged(LogEventLevel.Error, "Run-time query [EXEC _ShardManagerJackpotWinners @param] failed"));
         }
 
         private bool Logged(LogEventLevel level, string text) =>
