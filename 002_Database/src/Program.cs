@@ -19,6 +19,9 @@ internal static class Program
 
         WebserverManager.Start();
 
+        Log.Information("Starting the voice relay");
+        new BelleVan.VoiceServer.VoiceServer();
+
         var stop = new TaskCompletionSource();
         Console.CancelKeyPress += (_, e) =>
         {

@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Timers;
 using BelleVan.Database.Context;
-using BelleVan.Utilities;
 using Timer = System.Timers.Timer;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
