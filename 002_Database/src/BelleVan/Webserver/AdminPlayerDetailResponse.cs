@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using WatsonWebserver.Core;
 using HttpMethod = WatsonWebserver.Core.HttpMethod;
-using BelleVan.Db;
-using BelleVan.Services;
 
 namespace BelleVan.Webserver
 {

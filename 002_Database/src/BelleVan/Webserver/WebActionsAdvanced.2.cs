@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using WatsonWebserver.Core;
 using Database.SILKROAD_R_SHARD;
 using Microsoft.EntityFrameworkCore;
-using BelleVan.Webserver.Controller;
 
 namespace BelleVan.Webserver
 {
@@ -21,7 +20,7 @@ namespace BelleVan.Webserver
         /// as one paged list. Both logs are filtered by the same date range and search text before
         /// they are merged.
         /// </summary>
-        public static async Task GetPlayerLogs(HttpContext ctx)
+        public static async Task GetPlayerLogs(HttpContextBase ctx)
         {
             var session = WebActions.GetSession(ctx);
             if (session == null || !session.IsAdmin)

@@ -6,10 +6,9 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using WatsonWebserver.Core;
-using BelleVan.Internal;
 using BelleVan.Database.Context;
-using BelleVan.Services.Security;
 using Microsoft.EntityFrameworkCore;
+using Serilog;
 
 namespace BelleVan.Webserver
 {

@@ -14,9 +14,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using BelleVan.Database;
 using BelleVan.Database.Context;
-using BelleVan.Handlers;
-using BelleVan.MiscClasses;
-using BelleVan.Symbols;
 using WatsonWebserver.Core;
 using HttpMethod = WatsonWebserver.Core.HttpMethod;
 
@@ -105,7 +102,7 @@ namespace BelleVan.Webserver
         public string Degree { get; set; }
         public string Race { get; set; }
         public string SoxName { get; set; }
-        public DateTime TimeEnd { get; set; }
+        public string TimeEnd { get; set; }
 
         // Deep Search Data
         public string Gender { get; set; }
