@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Serilog;
 using SilkroadSecurityAPI;
-using SilkroadSecurityAPI.Message;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

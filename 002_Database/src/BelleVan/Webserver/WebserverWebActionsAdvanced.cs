@@ -201,5 +201,15 @@ namespace BelleVan.Webserver
         public long Gold { get; set; }
         public int Operation { get; set; }
         public string CurrentOwner { get; set; }
+
+        // Item log fields, as GetPlayerLogs fills them
+        public int Quantity { get; set; }
+        public int ItemRefID { get; set; }
+        public string CodeName { get; set; }
+        public string Icon { get; set; }
+        public string Name { get; set; }
+        public long Serial64 { get; set; }
+        public int SitemAbility { get; set; }
+        public string OtherPlayerName { get; set; }
     }
 }
