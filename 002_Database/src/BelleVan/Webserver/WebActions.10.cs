@@ -7,12 +7,9 @@ using SilkroadSecurityAPI;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using BelleVan.Database.Models;
-using BelleVan.Handler.Security;
-using BelleVan.System;
 using BelleVan.Webserver;
 using BelleVan.Webserver.Services;
 using WatsonWebserver.Core;
-using WatsonWebsocket;
 
 namespace BelleVan.Webserver
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BelleVan.Database.Context;
-using BelleVan.Webserver.DTOs;
 
 namespace BelleVan.Webserver
 {

@@ -11,7 +11,7 @@ namespace BelleVan.Webserver
     /// Both methods differ only in the log table they read; a change to one usually belongs in the
     /// other.
     /// </summary>
-    public static class WebActions
+    public static partial class WebActions
     {
         /// <summary>
         /// Gets the most recent 10 PvP kills for the specified character name.

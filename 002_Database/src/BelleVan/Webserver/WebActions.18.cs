@@ -5,7 +5,6 @@ using RestSharp;
 using Serilog;
 using System.Net;
 using BelleVan.Database.Context;
-using BelleVan.Helpers;
 using BelleVan.Webserver.Services;
 using WatsonWebserver.Core;
 using System.Collections.Concurrent;

@@ -8,6 +8,7 @@ using BelleVan.Webserver.Services;
 using Microsoft.EntityFrameworkCore;
 using Setting;
 using Database.SILKROAD_R_SHARD;
+using Serilog;
 
 namespace BelleVan.Webserver
 {
