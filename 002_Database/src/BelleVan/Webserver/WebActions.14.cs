@@ -18,7 +18,6 @@ using System.Collections.Concurrent;
 using System.ComponentModel.DataAnnotations;
 using RestSharp;
 using System.Threading.Tasks;
-using Microsoft.Extensions.Hosting;
 using Quartz;
 
 namespace BelleVan.Webserver

@@ -2,7 +2,6 @@ using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using RestSharp;
 using Serilog;
-using SilkroadSecurityAPI.Message;
 using BelleVan.Database.Context;
 using BelleVan.Database.Models;
 using WatsonWebserver;
