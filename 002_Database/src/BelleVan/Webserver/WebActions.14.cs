@@ -4,26 +4,20 @@ using Serilog;
 using Setting;
 using System;
 using BelleVan.Database.Context;
-using BelleVan.Webserver.Defines.Responses;
 using System.Linq;
 using System.Text.Json;
 using System.Text;
-using BelleVan.Webserver.Defines.DataTypes;
 using System.Collections.Generic;
 using BelleVan.Database.Models;
 using Microsoft.EntityFrameworkCore.Query;
-using BelleVan.Webserver.Defines.Requests.BannerManager;
 using SilkroadSecurityAPI;
-using BelleVan.Webserver.Defines.Requests.SFTP;
 using WatsonWebserver;
 using System.Text.Json.Serialization;
 using System.Net.Http;
 using System.Collections.Concurrent;
-using BelleVan.Database.Models.Web;
 using System.ComponentModel.DataAnnotations;
 using RestSharp;
 using System.Threading.Tasks;
-using Microsoft.Extensions.Hosting;
 using Quartz;
 
 namespace BelleVan.Webserver
