@@ -8,16 +8,10 @@ using Microsoft.EntityFrameworkCore;
 using MimeKit;
 using MailKit.Net.Smtp;
 using BelleVan.Database.Context;
-using BelleVan.Database.Manager;
 using BelleVan.Database.Models;
-using BelleVan.Global;
-using BelleVan.SecurityAPI.Cryptography;
-using BelleVan.Service.Log;
-using BelleVan.Webserver.ClumsyCaptchaServices;
-using BelleVan.Webserver.Schemas;
-using BelleVan.Webserver.Vote;
 using WatsonWebserver.Core;
-using static BelleVan.Database.Models._CharItems;
+using Serilog;
+using HttpMethod = WatsonWebserver.Core.HttpMethod;
 using static BelleVan.Webserver.WebActions;
 
 namespace BelleVan.Webserver

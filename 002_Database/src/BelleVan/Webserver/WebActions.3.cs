@@ -445,7 +445,7 @@ namespace BelleVan.Webserver
                 // absent.
                 string charName = ctx.Request.Query.Elements["charName"];
 
-                var response = await FetchUniqueLogs(charName);
+                var response = await GetRecentUniquesInternal(charName);
 
                 ctx.Response.StatusCode = 200;
                 await ctx.Response.Send(JsonConvert.SerializeObject(new { code = 200, data = response }));
@@ -484,7 +484,7 @@ namespace BelleVan.Webserver
             try
             {
                 // Sox logs take no query parameters, so every caller gets the same result.
-                var response = await FetchSoxLogs();
+                var response = await GetLatestSoxDropLogs();
 
                 ctx.Response.StatusCode = 200;
                 await ctx.Response.Send(JsonConvert.SerializeObject(new { code = 200, data = response }));
@@ -510,9 +510,9 @@ namespace BelleVan.Webserver
                 // The type comparison ignores case, so "JOB" and "Job" both select job logs. A
                 // missing or any other value falls back to PvP logs.
                 if (type?.ToLower() == "job")
-                    response = await FetchJobLogs(charName);
+                    response = await GetLatestJobKillsAsync(charName);
                 else
-                    response = await FetchPvpLogs(charName);
+                    response = await GetLatestPvPKillsAsync(charName);
 
                 ctx.Response.StatusCode = 200;
                 await ctx.Response.Send(JsonConvert.SerializeObject(new { code = 200, data = response }));

@@ -7,10 +7,7 @@ using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Serilog;
 using BelleVan.Database.Context;
-using BelleVan.Webserver.Interfaces;
 using WatsonWebserver.Core;
-using static BelleVan.GlobalHelpers;
-using static BelleVan.Webserver.WebServer;
 
 
 namespace BelleVan.Webserver;
@@ -21,7 +18,7 @@ public static partial class WebActions
     {
         try
         {
-            var logs = await FetchJobLogs(null);
+            var logs = await GetLatestJobKillsAsync(null);
 
             ctx.Response.StatusCode = 200;
             await ctx.Response.Send(JsonConvert.SerializeObject(new { Status = 200, Data = logs }));
@@ -218,71 +215,7 @@ public static partial class WebActions
             var response = await WebCache.GetOrSetAsync(
                 "Map_Players_V1",
                 TimeSpan.FromSeconds(10),
-                async () =>
-                {
-                    using var context = new Database.Context.VanGuard();
-
-                    var onlinePlayers = await context.GameServerOnlinePlayerStatuses
-                        .Where(p => p.Status == 1)
-                        .ToListAsync();
-
-                    if (!onlinePlayers.Any())
-                    {
-                        return new PlayerMapResponse();
-                    }
-
-                    using var gameDb = new Database.Context.SILKROAD_R_SHARD();
-                    var charNames = onlinePlayers.Select(p => p.CharName).ToList();
-
-                    var charDetailsList = await gameDb.Characters
-                        .AsNoTracking()
-                        .Where(c => charNames.Contains(c.CharName16))
-                        .Select(c => new { CharName = c.CharName16, c.RefObjID, CurLevel = (int)c.CurLevel })
-                        .ToListAsync();
-
-                    var charDetailsDict = charDetailsList.ToDictionary(c => c.CharName, c => c);
-
-                    var mapItems = onlinePlayers.Select(p =>
-                    {
-                        int jobCode = 0;
-                        int lvl = 0;
-                        float localX = 0.0f;
-                        float localY = 0.0f;
-
-                        if (charDetailsDict.TryGetValue(p.CharName, out var dims))
-                        {
-                            jobCode = GetJobCode(dims.RefObjID);
-                            lvl = dims.CurLevel;
-                        }
-
-                        bool inTown = SroTools.ConvertPosition(p.PosX, p.PosY, out localX, out localY);
-                        float minimapOffset = Math.Abs((p.PosZ - 192f) * 5.47f);
-                        if (inTown)
-                        {
-                            localY += minimapOffset;
-                        }
-                        else
-                        {
-                            localY -= minimapOffset;
-                        }
-
-                        return new PlayerMapData
-                        {
-                            CharName = p.CharName,
-                            JobCode = jobCode,
-                            Level = lvl,
-                            LocalX = localX,
-                            LocalY = localY
-                        };
-                    }).ToList();
-
-                    return new PlayerMapResponse
-                    {
-                        players = mapItems,
-                        active = mapItems.Count,
-                        unique = mapItems.Count
-                    };
-                });
+                GetLivePlayers);
 
             ctx.Response.StatusCode = 200;
             await ctx.Response.Send(JsonConvert.SerializeObject(new { Status = 200, Message = "Success", Data = response }));
@@ -329,129 +262,7 @@ public static partial class WebActions
             var result = await WebCache.GetOrSetAsync(
                 $"Ranking_Tab_{tabId}_P{page}_L{limit}_S{search}",
                 TimeSpan.FromMinutes(5),
-                async () =>
-                {
-                    var response = new RankingResponse
-                    {
-                        CurrentPage = page,
-                        TotalPages = 1,
-                        command = "DynamicQuery",
-                        tabid = tabId
-                    };
-
-                    using var vanContext = new Database.Context.VanGuard();
-                    var tab = await vanContext.WebRankingTabs.FindAsync(tabId);
-
-                    if (tab == null || string.IsNullOrWhiteSpace(tab.SqlQuery))
-                    {
-                        response.Message = "Tab not found or empty SQL Query.";
-                        return response;
-                    }
-
-                    string cleanQuery = tab.SqlQuery.Trim();
-                    if (cleanQuery.EndsWith(";")) cleanQuery = cleanQuery.Substring(0, cleanQuery.Length - 1).Trim();
-
-                    int offset = (page - 1) * limit;
-                    string paginatedQuery = $"SELECT * FROM ({cleanQuery}) AS SubQueryWrapper ORDER BY BinRank LIMIT {limit} OFFSET {offset};";
-
-                    string shardConn = "";
-                    var shardConfig = vanContext.Configurations.FirstOrDefault(c => c.Name == "SilkroadShardConnection");
-                    if (shardConfig != null && !string.IsNullOrWhiteSpace(shardConfig.Value))
-                    {
-                        shardConn = shardConfig.Value;
-                    }
-                    else
-                    {
-                        var account = vanContext.Accounts.FirstOrDefault();
-                        shardConn = account?.SilkroadRShardConnectionString ?? "";
-                    }
-
-                    string accountConn = "";
-                    var accountConfig = vanContext.Configurations.FirstOrDefault(c => c.Name == "SilkroadAccountConnection");
-                    if (accountConfig != null && !string.IsNullOrWhiteSpace(accountConfig.Value))
-                    {
-                        accountConn = accountConfig.Value;
-                    }
-                    else
-                    {
-                        var account = vanContext.Accounts.FirstOrDefault();
-                        accountConn = account?.SilkroadRAccountConnectionString ?? "";
-                    }
-
-                    int biggest = 1;
-                    var offsetConfig = vanContext.Configurations.FirstOrDefault(c => c.Name == "RankingCharIdOffset");
-                    if (offsetConfig != null && int.TryParse(offsetConfig.Value, out int configOffset))
-                    {
-                        biggest = configOffset;
-                    }
-
-                    string finalQuery = paginatedQuery;
-                    if (!cleanQuery.Contains("$Shard") && !cleanQuery.Contains("$Account"))
-                    {
-                        finalQuery = finalQuery
-                            .Replace("[$Shard]", "")
-                            .Replace("[$Account]", "");
-
-                        finalQuery = System.Text.RegularExpressions.Regex.Replace(finalQuery, @"(?i)\bSILKROAD_R_SHARD\s*\.", "");
-                        finalQuery = System.Text.RegularExpressions.Regex.Replace(finalQuery, @"(?i)\bsilkroad_r_shard\s*\.", "");
-                        finalQuery = System.Text.RegularExpressions.Regex.Replace(finalQuery, @"(?i)\bSILKROAD_R_ACCOUNT\s*\.", "");
-                        finalQuery = System.Text.RegularExpressions.Regex.Replace(finalQuery, @"(?i)\bsilkroad_r_account\s*\.", "");
-                    }
-                    else
-                    {
-                        finalQuery = finalQuery
-                            .Replace("[$Shard]", shardConn)
-                            .Replace("[$Account]", accountConn);
-                    }
-
-                    finalQuery = finalQuery.Replace("[$BiggestCharID]", biggest.ToString());
-
-                    if (!string.IsNullOrEmpty(search))
-                    {
-                        string escapedSearch = search.ToLower().Replace("\\", "\\\\").Replace("'", "''");
-                        finalQuery = System.Text.RegularExpressions.Regex.Replace(
-                            finalQuery,
-                            "--SEARCH START.*?--SEARCH END",
-                            $" AND ((lower(CharName16) LIKE '%{escapedSearch}%') OR (lower(GuildName) LIKE '%{escapedSearch}%') OR (lower(XCoords) LIKE '%{escapedSearch}%') OR (lower(YCoords) LIKE '%{escapedSearch}%') OR (lower(JobType) LIKE '%{escapedSearch}%') OR (lower(JobLevel) LIKE '%{escapedSearch}%')) ",
-                            System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                    }
-
-                    string? jsonResult = null;
-                    var rawResult = MySQL.ExecuteReader(vanContext, finalQuery);
-                    if (rawResult != null)
-                    {
-                        jsonResult = JsonConvert.SerializeObject(rawResult);
-                        response.Message = JsonConvert.DeserializeObject<List<dynamic>>(jsonResult);
-                    }
-
-                    int totalCount = 0;
-                    string countQuery = $"SELECT COUNT(*) as total FROM ({cleanQuery}) AS CountSubQuery;";
-                    countQuery = countQuery
-                        .Replace("[$Shard]", shardConn)
-                        .Replace("[$Account]", accountConn)
-                        .Replace("[$BiggestCharID]", biggest.ToString());
-
-                    if (!string.IsNullOrEmpty(search))
-                    {
-                        string escapedSearch = search.ToLower().Replace("\\", "\\\\").Replace("'", "''");
-                        countQuery = System.Text.RegularExpressions.Regex.Replace(
-                            countQuery,
-                            "--SEARCH START.*?--SEARCH END",
-                            $" AND ((lower(CharName16) LIKE '%{escapedSearch}%') OR (lower(GuildName) LIKE '%{escapedSearch}%') OR (lower(XCoords) LIKE '%{escapedSearch}%') OR (lower(YCoords) LIKE '%{escapedSearch}%') OR (lower(JobType) LIKE '%{escapedSearch}%') OR (lower(JobLevel) LIKE '%{escapedSearch}%')) ",
-                            System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                    }
-
-                    var countResult = MySQL.ExecuteReader(vanContext, countQuery);
-                    if (countResult != null && countResult.Count > 0 && countResult[0].ContainsKey("total"))
-                    {
-                        totalCount = Convert.ToInt32(countResult[0]["total"]);
-                    }
-
-                    response.TotalPages = (int)Math.Ceiling(totalCount / (double)limit);
-                    if (response.TotalPages < 1) response.TotalPages = 1;
-
-                    return response;
-                });
+                () => GetRankingListById(tabId, page, limit, search));
 
             ctx.Response.StatusCode = 200;
             await ctx.Response.Send(JsonConvert.SerializeObject(new { Status = 200, Message = "Success", Data = result }));
@@ -529,7 +340,7 @@ public static partial class WebActions
             }
 
             string body = new StreamReader(ctx.Request.Data).ReadToEnd();
-            var req = JsonConvert.DeserializeObject<Interfaces.RankingTabRequest>(body);
+            var req = JsonConvert.DeserializeObject<RankingTabRequest>(body);
 
             using var vanContext = new Database.Context.VanGuard();
             vanContext.WebRankingTabs.Add(new Database.Models._WebRankingTabs
@@ -567,7 +378,7 @@ public static partial class WebActions
             }
 
             string body = new StreamReader(ctx.Request.Data).ReadToEnd();
-            var req = JsonConvert.DeserializeObject<Interfaces.RankingTabRequest>(body);
+            var req = JsonConvert.DeserializeObject<RankingTabRequest>(body);
 
             using var vanContext = new Database.Context.VanGuard();
             var existing = await vanContext.WebRankingTabs.FindAsync(req.ID);

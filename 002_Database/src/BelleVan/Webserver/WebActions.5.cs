@@ -9,8 +9,6 @@ using System.Threading.Tasks;
 using BelleVan.Database.Context;
 using BelleVan.Database.Models;
 using WatsonWebserver.Core;
-using WebServer.Additional;
-using static BelleVan.nModels.WebServerModels;
 
 
 namespace BelleVan.Webserver

@@ -145,7 +145,7 @@ namespace BelleVan.Webserver
                     return;
                 }
 
-                var response = await WebCache.GetOrSetAsync($"PlayerDetail_{charName}", TimeSpan.FromMinutes(5), () => PlayerDetailService.GetPlayerDetailByName(charName));
+                var response = await WebCache.GetOrSetAsync($"PlayerDetail_{charName}", TimeSpan.FromMinutes(5), () => GetPlayerDetail(charName));
 
                 if (response == null)
                 {

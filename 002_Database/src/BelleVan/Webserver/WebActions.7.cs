@@ -6,7 +6,7 @@ using System.Collections.Concurrent;
 using System.Data;
 using System.Net.NetworkInformation;
 using System.Reflection.Emit;
-using BelleVan.Configuration;
+using Serilog;
 using BelleVan.Database.Context;
 using BelleVan.Database.Models;
 using WatsonWebserver.Core;
@@ -195,7 +195,7 @@ namespace BelleVan.Webserver
                         await ctx.Response.Send("Cooldown active");
                         return;
                     }
-                    await GiveSilk(jid, config.Reward);
+                    await GiveSilk(jid, config.Reward, 0);
                     // Log Donasi
                     var donateLog = new DonateLog
                     {
@@ -248,94 +248,6 @@ namespace BelleVan.Webserver
             ctx.Response.StatusCode = 200;
             await ctx.Response.Send(JsonConvert.SerializeObject(new { Status = 200, Data = new { methods, packages } }));
         }
-        // Helper to fetch unique logs (reusable for all pages)
-        private static async Task<List<UniqueLogDto>> FetchUniqueLogs(string charName = null)
-        {
-            string cacheKey = string.IsNullOrEmpty(charName) ? "Unique_History" : $"Unique_History_{charName}";
-            return await WebCache.GetOrSetAsync(cacheKey, TimeSpan.FromMinutes(1), async () =>
-            {
-                using var vanContext = new VanGuard();
-                using var shardContext = new SILKROAD_R_SHARD();
-                var query = vanContext.WebLatestUniques.AsQueryable();
-
-                if (!string.IsNullOrEmpty(charName))
-                {
-                    int charId = await shardContext.Chars.Where(c => c.CharName16 == charName).Select(c => c.CharId).FirstOrDefaultAsync();
-                    if (charId > 0)
-                        query = query.Where(x => x.CharID == charId);
-                    else
-                        return new List<UniqueLogDto>();
-                }
-                var logs = await query.OrderByDescending(x => x.Date).Take(10).ToListAsync();
-                var result = new List<UniqueLogDto>();
-                foreach (var log in logs)
-                {
-                    var charData = await shardContext.Chars.Where(c => c.CharId == log.CharID).Select(c => new { c.CharName16, c.RefObjId }).FirstOrDefaultAsync();
-                    result.Add(new UniqueLogDto
-                    {
-                        charName = charData?.CharName16 ?? "Unknown",
-                        objId = charData?.RefObjId ?? 0,
-                        monsterName = log.Message,
-                        timeAgo = Utility.GetTimeAgo(log.Date)
-                    });
-                }
-                return result;
-            });
-        }
-        // Helper to fetch SOX logs
-        private static async Task<List<SoxLogDto>> FetchSoxLogs()
-        {
-            return await WebCache.GetOrSetAsync("Sox_Log", TimeSpan.FromMinutes(1), async () =>
-            {
-                using var vanContext = new VanGuard();
-                var logs = await vanContext.WebLatestSoxes
-                    .OrderByDescending(x => x.Date)
-                    .Take(10)
-                    .ToListAsync();
-                var result = new List<SoxLogDto>();
-                foreach (var log in logs)
-                {
-                    result.Add(new SoxLogDto
-                    {
-                        charName = log.CharName,
-                        refObjId = log.RefItemID,
-                        cosName = log.RefItemName,
-                        reward = (int)log.Reward,
-                        timeAgo = Utility.GetTimeAgo(log.Date)
-                    });
-                }
-                return result;
-            });
-        }
-        // Helper to fetch PVP logs
-        private static async Task<List<KillLogDto>> FetchPvpLogs(string charName = null)
-        {
-            string cacheKey = string.IsNullOrEmpty(charName) ? "Pvp_Log" : $"Pvp_Log_{charName}";
-            return await WebCache.GetOrSetAsync(cacheKey, TimeSpan.FromMinutes(1), async () =>
-            {
-                using var vanContext = new VanGuard();
-                var query = vanContext.WebLatestPvps.AsQueryable();
-                if (!string.IsNullOrEmpty(charName))
-                    query = query.Where(x => x.KillerName == charName || x.VictimName == charName);
-
-                var logs = await query.OrderByDescending(x => x.Date).Take(10).ToListAsync();
-                var result = new List<KillLogDto>();
-                foreach (var log in logs)
-                {
-                    result.Add(new KillLogDto
-                    {
-                        KillerName = log.KillerName ?? "Unknown",
-                        KillerModelId = log.KillerCharID,
-                        KillerAvatar = log.KillerAvatar ?? 0,
-                        VictimName = log.VictimName ?? "Unknown",
-                        VictimModelId = log.VictimCharID,
-                        VictimAvatar = log.VictimAvatar ?? 0,
-                        TimeAgo = Utility.GetTimeAgo(log.Date)
-                    });
-                }
-                return result;
-            });
-        }
         private static async Task<List<GlobalLogDto>> FetchGlobalLogs(string charName = null)
         {
             string cacheKey = string.IsNullOrEmpty(charName) ? "Global_Log" : $"Global_Log_{charName}";
@@ -363,34 +275,6 @@ namespace BelleVan.Webserver
                         charName = cName ?? "Unknown",
                         message = log.Message,
                         timeAgo = Utility.GetTimeAgo(log.Date)
-                    });
-                }
-                return result;
-            });
-        }
-        private static async Task<List<KillLogDto>> FetchJobLogs(string charName = null)
-        {
-            string cacheKey = string.IsNullOrEmpty(charName) ? "Job_Log" : $"Job_Log_{charName}";
-            return await WebCache.GetOrSetAsync(cacheKey, TimeSpan.FromMinutes(1), async () =>
-            {
-                using var vanContext = new VanGuard();
-                var query = vanContext.WebLatestJobs.AsQueryable();
-                if (!string.IsNullOrEmpty(charName))
-                    query = query.Where(x => x.JobName == charName || x.VictimName == charName);
-
-                var logs = await query.OrderByDescending(x => x.Date).Take(10).ToListAsync();
-                var result = new List<KillLogDto>();
-                foreach (var log in logs)
-                {
-                    result.Add(new KillLogDto
-                    {
-                        KillerName = log.JobName ?? "Unknown",
-                        KillerModelId = (int)log.JobLevel,
-                        KillerAvatar = log.JobAvatar ?? 0,
-                        VictimName = log.VictimName ?? "Unknown",
-                        VictimModelId = (int)log.JobLevel,
-                        VictimAvatar = log.VictimAvatar ?? 0,
-                        TimeAgo = Utility.GetTimeAgo(log.Date)
                     });
                 }
                 return result;

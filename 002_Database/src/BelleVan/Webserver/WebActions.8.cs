@@ -1,6 +1,5 @@
 using System.Text.Json;
 using System.Xml.Serialization;
-using Database.Silkroad.TbAccount;
 using Database.SILKROAD_R_ACCOUNT;
 using MailKit.Net.Smtp;
 using Microsoft.EntityFrameworkCore;
@@ -12,8 +11,6 @@ using Serilog;
 using SilkroadSecurityAPI;
 using BelleVan.Database.Context;
 using BelleVan.Database.Models;
-using BelleVan.Manager;
-using BelleVan.NetworkData;
 using WatsonWebserver;
 using WatsonWebserver.Core;
 

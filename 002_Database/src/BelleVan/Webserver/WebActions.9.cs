@@ -27,7 +27,6 @@ using Microsoft.EntityFrameworkCore.Storage;
 using MailKit.Net.Smtp;
 using MailKit.Security;
 using MimeKit;
-using WatsonWebsocket;
 
 namespace BelleVan.Webserver
 {
@@ -37,7 +36,7 @@ namespace BelleVan.Webserver
     {
         private static readonly System.Net.Http.HttpClient _httpClient = new System.Net.Http.HttpClient();
         private static Dictionary<string, UserSession> _activeTokens = new Dictionary<string, UserSession>();
-        private static ConcurrentDictionary<string, (string, DateTime)> _activeCaptchas = new ConcurrentDictionary<string, (string, DateTime)>();
+        private static ConcurrentDictionary<string, (string Code, DateTime Expiry)> _activeCaptchas = new ConcurrentDictionary<string, (string Code, DateTime Expiry)>();
 
         private static List<VoteSiteConfig> _voteSites = new List<VoteSiteConfig>
         {
@@ -284,7 +283,7 @@ namespace BelleVan.Webserver
                 }
 
                 string cacheKey = "drop_search_item_" + query.ToLower();
-                var cachedResponse = await WebCache.GetOrSetAsync<List<ItemDropDto>>(cacheKey, TimeSpan.FromMinutes(30), () => LoadItemDropsAsync(query));
+                var cachedResponse = await WebCache.GetOrSetAsync<List<ItemDropDto>>(cacheKey, TimeSpan.FromMinutes(30), () => SearchGlobalItemDrops(query));
 
                 await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 200, data = cachedResponse }));
             }
@@ -307,7 +306,7 @@ namespace BelleVan.Webserver
                 }
 
                 string cacheKey = "drop_search_mob_" + query.ToLower();
-                var cachedResponse = await WebCache.GetOrSetAsync<List<MobDropDto>>(cacheKey, TimeSpan.FromMinutes(30), () => LoadMobDropsAsync(query));
+                var cachedResponse = await WebCache.GetOrSetAsync<List<MobDropDto>>(cacheKey, TimeSpan.FromMinutes(30), () => SearchMobDrops(query));
 
                 await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 200, data = cachedResponse }));
             }

@@ -5,7 +5,6 @@ using System;
 using System.Linq;
 using WatsonWebserver;
 using WatsonWebserver.Core;
-using BelleVan.Helpers;
 
 namespace BelleVan.Webserver
 {
@@ -29,6 +28,18 @@ namespace BelleVan.Webserver
                     return true;
             }
             return false;
+        }
+
+        // Returns the live session of the token in the Admin-Token header, or null when the
+        // header is missing, the token unknown or its session expired.
+        internal static UserSession GetSession(HttpContextBase ctx)
+        {
+            string token = ctx.Request.Headers["Admin-Token"];
+            if (string.IsNullOrEmpty(token)) return null;
+
+            if (_activeTokens.TryGetValue(token, out UserSession s) && s.Expiry > DateTime.Now)
+                return s;
+            return null;
         }
     }
 }

@@ -1,23 +1,15 @@
 using WatsonWebserver.Core;
-using BelleVan.Service;
 using System.Net.Http;
 using System.Text.Json;
 using RestSharp;
 using Newtonsoft.Json;
-using BelleVan.Security;
 using System.Collections.Generic;
-using SilkroadSecurityAPI.Marshal;
-using WatsonWebsocket;
 using Quartz.Util;
-using BelleVan.WSandTS;
 using MimeKit;
 using MailKit.Net.Smtp;
 using WatsonWebserver;
 using Microsoft.EntityFrameworkCore;
-using BelleVan.Files;
 using System.Text.Json.Serialization;
-using BelleVan.Database.Common.Entities;
-using BelleVan.Database.Events.Contexts;
 using System.Net.Http.Headers;
 
 namespace BelleVan.Webserver
