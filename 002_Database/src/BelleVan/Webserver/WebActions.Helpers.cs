@@ -18,11 +18,10 @@ namespace BelleVan.Webserver
         private static async Task<string> GetCountryCode(string ip)
         {
             using var shard = new SILKROAD_R_SHARD();
-            return await shard.Set<global::Database.SILKROAD_R_SHARD.ActiveUser>()
-                .Where(x => x.Ip == ip)
-                .OrderByDescending(x => x.LoginTime)
-                .Select(x => x.CountryCode)
-                .FirstOrDefaultAsync();
+            var codes = await shard.Database
+                .SqlQuery<string>($"SELECT TOP 1 CountryCode AS Value FROM _ActiveUser WHERE IP = {ip} ORDER BY LoginTime DESC")
+                .ToListAsync();
+            return codes.FirstOrDefault();
         }
 
         // How many characters have taken up each job (trader, hunter, thief) for the home page.
