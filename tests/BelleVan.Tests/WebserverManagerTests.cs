@@ -26,9 +26,9 @@ namespace BelleVan.Tests
             SettingsManager.Settings = new Settings { BillingIP = "127.0.0.1", BillingPort = port };
             WebserverManager.Start();
             var routes = WebserverManager.Server.Routes.PreAuthentication;
-            routes.Static.Add(HttpMethod.GET, "/web/api/home", ctx => ctx.Response.Send("home"), WebserverManager.ExceptionHandler);
-            routes.Parameter.Add(HttpMethod.GET, "/web/api/pages/{slug}", ctx => ctx.Response.Send(ctx.Request.Url.Parameters["slug"]), WebserverManager.ExceptionHandler);
-            routes.Static.Add(HttpMethod.GET, "/web/api/fails", ctx => throw new InvalidOperationException("database down"), WebserverManager.ExceptionHandler);
+            routes.Static.Add(HttpMethod.GET, "/test/static", ctx => ctx.Response.Send("home"), WebserverManager.ExceptionHandler);
+            routes.Parameter.Add(HttpMethod.GET, "/test/pages/{slug}", ctx => ctx.Response.Send(ctx.Request.Url.Parameters["slug"]), WebserverManager.ExceptionHandler);
+            routes.Static.Add(HttpMethod.GET, "/test/fails", ctx => throw new InvalidOperationException("database down"), WebserverManager.ExceptionHandler);
 
             Client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
         }
@@ -53,7 +53,7 @@ namespace BelleVan.Tests
         [Fact]
         public async Task StaticRouteAnswers()
         {
-            var response = await _client.GetAsync("/web/api/home");
+            var response = await _client.GetAsync("/test/static");
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Equal("home", await response.Content.ReadAsStringAsync());
         }
@@ -61,12 +61,12 @@ namespace BelleVan.Tests
         [Fact]
         public async Task ParameterRouteGetsItsSlug()
         {
-            Assert.Equal("rules", await _client.GetStringAsync("/web/api/pages/rules?x=1"));
+            Assert.Equal("rules", await _client.GetStringAsync("/test/pages/rules?x=1"));
         }
 
         [Theory]
-        [InlineData("GET", "/web/api/nothing")]
-        [InlineData("POST", "/web/api/home")]
+        [InlineData("GET", "/test/nothing")]
+        [InlineData("POST", "/test/static")]
         public async Task UnknownRouteIs404(string method, string path)
         {
             var response = await _client.SendAsync(new HttpRequestMessage(new System.Net.Http.HttpMethod(method), path));
@@ -76,7 +76,7 @@ namespace BelleVan.Tests
         [Fact]
         public async Task ThrowingHandlerAnswersExceptionHandler500()
         {
-            var response = await _client.GetAsync("/web/api/fails");
+            var response = await _client.GetAsync("/test/fails");
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             Assert.Equal("{\"Status\":500,\"Message\":\"Internal Server Error\"}", await response.Content.ReadAsStringAsync());
         }

@@ -31,6 +31,8 @@ namespace BelleVan.Webserver
         public static void Start()
         {
             Server = new WatsonWebserver.Webserver(SettingsManager.Settings.BillingIP, SettingsManager.Settings.BillingPort);
+            WebActions.Register(Server);
+            WebActionsAdvanced.Register(Server);
             Server.Start();
             Log.Information($"Webserver listening on {SettingsManager.Settings.BillingIP}:{SettingsManager.Settings.BillingPort}");
         }
