@@ -14,9 +14,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using BelleVan.Database;
 using BelleVan.Database.Context;
-using BelleVan.Handlers;
-using BelleVan.MiscClasses;
-using BelleVan.Symbols;
 using WatsonWebserver.Core;
 using HttpMethod = WatsonWebserver.Core.HttpMethod;
 
@@ -105,7 +102,7 @@ namespace BelleVan.Webserver
         public string Degree { get; set; }
         public string Race { get; set; }
         public string SoxName { get; set; }
-        public DateTime TimeEnd { get; set; }
+        public string TimeEnd { get; set; }
 
         // Deep Search Data
         public string Gender { get; set; }
@@ -204,5 +201,15 @@ namespace BelleVan.Webserver
         public long Gold { get; set; }
         public int Operation { get; set; }
         public string CurrentOwner { get; set; }
+
+        // Item log fields, as GetPlayerLogs fills them
+        public int Quantity { get; set; }
+        public int ItemRefID { get; set; }
+        public string CodeName { get; set; }
+        public string Icon { get; set; }
+        public string Name { get; set; }
+        public long Serial64 { get; set; }
+        public int SitemAbility { get; set; }
+        public string OtherPlayerName { get; set; }
     }
 }
