@@ -68,7 +68,9 @@ namespace Stall.Extra
 
             StallManager.Sessions[(int)SessionData["ID"]] = this;
             await SendToServer(CharListRequest());
-            await StallManager.SetPlayerStatus((int)SessionData["ID"], PanelStallAccount.ConnectionStatus.Connected);
+            // PanelStallAccount.ConnectionStatus names only Disconnected and Connecting; Connected is
+            // the third value of the same states in BelleVan.Stall.ConnectionStatus.
+            await StallManager.SetPlayerStatus((int)SessionData["ID"], (PanelStallAccount.ConnectionStatus)BelleVan.Stall.ConnectionStatus.Connected);
         }
 
         public async Task SendToServer(Packet packet)
