@@ -1,4 +1,5 @@
 using BelleVan.Database;
+using BelleVan.Stall;
 using BelleVan.Webserver;
 using Serilog;
 
@@ -21,6 +22,10 @@ internal static class Program
 
         Log.Information("Starting the voice relay");
         new BelleVan.VoiceServer.VoiceServer();
+
+        Log.Information("Starting the stall accounts");
+        StallManager.Init();
+        await StallManager.ConnectAllPlayers();
 
         var stop = new TaskCompletionSource();
         Console.CancelKeyPress += (_, e) =>
