@@ -68,9 +68,7 @@ namespace Stall.Extra
 
             StallManager.Sessions[(int)SessionData["ID"]] = this;
             await SendToServer(CharListRequest());
-            // PanelStallAccount.ConnectionStatus names only Disconnected and Connecting; Connected is
-            // the third value of the same states in BelleVan.Stall.ConnectionStatus.
-            await StallManager.SetPlayerStatus((int)SessionData["ID"], (PanelStallAccount.ConnectionStatus)BelleVan.Stall.ConnectionStatus.Connected);
+            await StallManager.SetPlayerStatus((int)SessionData["ID"], PanelStallAccount.ConnectionStatus.Connected);
         }
 
         public async Task SendToServer(Packet packet)

@@ -12,7 +12,8 @@ namespace Vanguard_GUI.Database.VanGuard
         public enum ConnectionStatus
         {
             Disconnected,
-            Connecting
+            Connecting,
+            Connected
         }
 
         public PanelStallAccount()
