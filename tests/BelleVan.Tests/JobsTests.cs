@@ -63,6 +63,27 @@ namespace BelleVan.Tests
         }
 
         [Fact]
+        public async Task CommandExecutorReleasesItsGuardAfterAFailedRun()
+        {
+            // The failure goes to the console; a guard left set would skip the second run.
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                var job = new CommandExecutor();
+                await job.Execute(Fire(job));
+                await job.Execute(Fire(job));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Equal(2, output.ToString().Split("Microsoft.Data.SqlClient.SqlException").Length - 1);
+        }
+
+        [Fact]
         public async Task TaskSchedulerLooksUpItsRowOutsideItsTry()
         {
             // The row lookup precedes the try, so a missing database reaches the scheduler.
