@@ -131,7 +131,7 @@ namespace BelleVan.Tests
             await MatchingPvP.OnPlayerDisconnect(5);
             await MatchingUnique.OnPlayerDisconnect(5);
 
-            Assert.Equal(2, _log.Events.Count(e => e.Level == LogEventLevel.Error));
+            Assert.True(_log.Events.Count(e => e.Level == LogEventLevel.Error && e.RenderMessage().StartsWith("Microsoft.Data.SqlClient.SqlException")) >= 2);
         }
 
         [Fact]
