@@ -142,7 +142,7 @@ namespace BelleVan.Webserver
                             var whiteStats = SroItemStatsService.GetWhiteStats(refItem, item);
                             var blueStats = SroItemStatsService.GetBlueStats(item);
                             
-                            var playerItem = new PlayerItemDto
+                            var playerItem = new AdminPlayerItemDto
                             {
                                 Slot = 0,
                                 Name = name,

@@ -148,7 +148,7 @@ namespace BelleVan.Webserver
                     .Concat(avatarItems)
                     .Concat(tradeInv);
 
-                var itemDtos = new List<PlayerItemDto>();
+                var itemDtos = new List<AdminPlayerItemDto>();
 
                 using (var ctxRigid = new SILKROAD_R_ACCOUNT())
                 {
@@ -181,7 +181,7 @@ namespace BelleVan.Webserver
                         var whiteStats = SroItemStatsService.GetWhiteStats(row.RefObjItemEntity, row.ItemEntity);
                         var blueStats = SroItemStatsService.GetBlueStats(row.ItemEntity);
 
-                        var dto = new PlayerItemDto
+                        var dto = new AdminPlayerItemDto
                         {
                             Slot = row.Slot,
                             Name = name,

@@ -100,29 +100,6 @@ namespace BelleVan.Webserver
         public int? GuildId { get; set; }
     }
 
-    public class PlayerItemDto
-    {
-        public int Slot { get; set; }
-        public string Name { get; set; }
-        public string Icon { get; set; }
-        public int Plus { get; set; }
-        public string SoxType { get; set; }
-        public string Type { get; set; }
-        public string SortOfItem { get; set; }
-        public string MountingPart { get; set; }
-        public string Degree { get; set; }
-        public string Race { get; set; }
-        public string SoxName { get; set; }
-        public string TimeEnd { get; set; }
-        public string Gender { get; set; }
-        public int ReqLevel { get; set; }
-        public int Advance { get; set; }
-        public string MasteryLevel { get; set; }
-        public bool IsAccountBound { get; set; }
-        public List<string> WhiteStats { get; set; } = new List<string>();
-        public List<string> BlueStats { get; set; } = new List<string>();
-    }
-
     public class ConsignmentItemDto
     {
         public long Id { get; set; }
@@ -135,7 +112,7 @@ namespace BelleVan.Webserver
         public int RefObjId { get; set; }
         public int Level { get; set; }
         public DateTime EndDate { get; set; }
-        public PlayerItemDto ItemDetails { get; set; }
+        public AdminPlayerItemDto ItemDetails { get; set; }
     }
 
     public class DashboardCharacterDto
@@ -183,7 +160,7 @@ namespace BelleVan.Webserver
         public bool IsOnline { get; set; }
         public int ItemPoints { get; set; }
         public int VipLevel { get; set; }
-        public List<PlayerItemDto> Items { get; set; } = new List<PlayerItemDto>();
+        public List<AdminPlayerItemDto> Items { get; set; } = new List<AdminPlayerItemDto>();
         public int JobLvlTrader { get; set; }
         public int JobLvlHunter { get; set; }
         public int JobLvlRobber { get; set; }
