@@ -62,7 +62,7 @@ public class UpdaterTests : IDisposable
     }
 
     [Fact]
-    public void VersionDownloadsExtractsReplacesAndCopies()
+    public async Task VersionDownloadsExtractsReplacesAndCopies()
     {
         var zipPath = Path.Combine(_root, "package.zip");
         using (var zip = ZipFile.Open(zipPath, ZipArchiveMode.Create))
@@ -102,7 +102,7 @@ public class UpdaterTests : IDisposable
 
         var output = Run("--version", "1.2");
 
-        Assert.True(serving.Wait(1000));
+        await serving.WaitAsync(TimeSpan.FromSeconds(1));
         Assert.Equal(["/files/updates/update-package-1.2.zip"], requested);
         Assert.Equal("new game", File.ReadAllText(Path.Combine(gameServer, "GameServer.dll")));
         Assert.Contains($"{Path.Combine(agentServer, "AgentServer.dll")} Not Found!", output);
