@@ -1,55 +1,29 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using BelleVan.Webserver;
-using Setting;
 using Xunit;
 
 namespace BelleVan.Tests;
 
 /// <summary>
-/// Starts the web server as the program does (WebserverManager.Start) and calls the admin panel's
-/// routes on 127.0.0.1; none of the answers checked here reaches the database.
+/// Calls the admin panel's routes on the server started as the program does (WebPublicFixture);
+/// none of the answers checked here reaches the database.
 /// </summary>
-public class WebAdminFixture : IDisposable
+[Collection("static")]
+public class WebAdminTests : IClassFixture<WebPublicFixture>
 {
-    public readonly HttpClient Client;
-    public const string AdminToken = "web-admin-test-token";
+    private const string AdminToken = "web-admin-test-token";
+    private readonly HttpClient _client;
 
-    public WebAdminFixture()
+    public WebAdminTests(WebPublicFixture fixture)
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-
-        SettingsManager.Settings = new Settings { BillingIP = "127.0.0.1", BillingPort = port };
-        WebserverManager.Start();
+        _client = fixture.Client;
 
         // A logged-in admin, as the login handler leaves it in the token table.
         var tokens = (Dictionary<string, UserSession>)typeof(WebActions)
             .GetField("_activeTokens", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         tokens[AdminToken] = new UserSession { Username = "admin", Jid = 1, IsAdmin = true, Expiry = DateTime.Now.AddHours(1) };
-
-        Client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
-    }
-
-    public void Dispose()
-    {
-        Client.Dispose();
-        WebserverManager.Server.Stop();
-    }
-}
-
-[Collection("static")]
-public class WebAdminTests : IClassFixture<WebAdminFixture>
-{
-    private readonly HttpClient _client;
-
-    public WebAdminTests(WebAdminFixture fixture)
-    {
-        _client = fixture.Client;
     }
 
     private Task<HttpResponseMessage> Send(string method, string path, string token, string body = null)
@@ -85,7 +59,7 @@ public class WebAdminTests : IClassFixture<WebAdminFixture>
     [InlineData("POST", "/web/api/admin-panel/players/items/delete", "{}", 400, "Invalid Request")]
     public async Task MissingOrBadParameterGetsTheHandlersAnswer(string method, string path, string body, int status, string text)
     {
-        var response = await Send(method, path, WebAdminFixture.AdminToken, body);
+        var response = await Send(method, path, AdminToken, body);
 
         Assert.Equal(status, (int)response.StatusCode);
         Assert.Contains(text, await response.Content.ReadAsStringAsync());
@@ -101,7 +75,7 @@ public class WebAdminTests : IClassFixture<WebAdminFixture>
     [InlineData("GET", "/web/api/admin-panel/players/logs?id=1&type=All&search=drop", null)]
     public async Task WithoutTheDatabaseEachRouteAnswers500(string method, string path, string body)
     {
-        var response = await Send(method, path, WebAdminFixture.AdminToken, body);
+        var response = await Send(method, path, AdminToken, body);
 
         Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         Assert.Contains("Internal Server Error", await response.Content.ReadAsStringAsync());
