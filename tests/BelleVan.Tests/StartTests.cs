@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using Quartz;
@@ -16,29 +15,13 @@ namespace BelleVan.Tests;
 /// </summary>
 public class StartTests
 {
-    private static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
     [Fact]
     public async Task ProgramServesWithoutDatabaseAndStopsOnCtrlC()
     {
         var dir = Directory.CreateTempSubdirectory("bellevan-start").FullName;
-        var built = Path.GetDirectoryName(typeof(StartTests).Assembly.Location)!
-            .Replace(Path.Combine("tests", "BelleVan.Tests"), Path.Combine("002_Database", "src"));
-        foreach (var file in Directory.GetFiles(built, "*", SearchOption.AllDirectories))
-        {
-            var dest = Path.Combine(dir, Path.GetRelativePath(built, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(dest)!);
-            File.Copy(file, dest);
-        }
-        int port = FreePort();
-        File.WriteAllText(Path.Combine(dir, "Settings.json"), new JObject { ["Address"] = "127.0.0.1", ["Port"] = FreePort(), ["BillingIP"] = "127.0.0.1", ["BillingPort"] = port }.ToString());
+        TestHost.CopyBuiltProgram(Path.Combine("002_Database", "src"), dir);
+        int port = TestHost.FreePort();
+        File.WriteAllText(Path.Combine(dir, "Settings.json"), new JObject { ["Address"] = "127.0.0.1", ["Port"] = TestHost.FreePort(), ["BillingIP"] = "127.0.0.1", ["BillingPort"] = port }.ToString());
 
         var log = new StringBuilder();
         var psi = new ProcessStartInfo("dotnet", Path.Combine(dir, "BelleVan.dll")) { WorkingDirectory = dir, RedirectStandardOutput = true, RedirectStandardInput = true };

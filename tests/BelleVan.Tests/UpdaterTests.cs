@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.IO.Compression;
 using System.Net;
-using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -19,26 +18,10 @@ public class UpdaterTests : IDisposable
     public UpdaterTests()
     {
         _app = Path.Combine(_root, "app");
-        var built = Path.GetDirectoryName(typeof(UpdaterTests).Assembly.Location)!
-            .Replace(Path.Combine("tests", "BelleVan.Tests"), Path.Combine("003_Setting", "src"));
-        foreach (var file in Directory.GetFiles(built, "*", SearchOption.AllDirectories))
-        {
-            var dest = Path.Combine(_app, Path.GetRelativePath(built, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(dest)!);
-            File.Copy(file, dest);
-        }
+        TestHost.CopyBuiltProgram(Path.Combine("003_Setting", "src"), _app);
     }
 
     public void Dispose() => Directory.Delete(_root, true);
-
-    private static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
 
     private string Run(params string[] args)
     {
@@ -76,11 +59,11 @@ public class UpdaterTests : IDisposable
         File.WriteAllText(Path.Combine(gameServer, "GameServer.dll"), "old game");
         var agentServer = Directory.CreateDirectory(Path.Combine(_root, "AgentServer")).FullName;
 
-        int httpPort = FreePort();
+        int httpPort = TestHost.FreePort();
         var settings = new JObject
         {
             ["Address"] = "127.0.0.1",
-            ["Port"] = FreePort(),
+            ["Port"] = TestHost.FreePort(),
             ["UpdateServerAddress"] = $"http://127.0.0.1:{httpPort}",
             ["UpdatePaths"] = new JObject { ["GameServer"] = new JArray(gameServer), ["AgentServer"] = new JArray(agentServer) },
         };

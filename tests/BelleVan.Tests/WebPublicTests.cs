@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -22,10 +21,7 @@ namespace BelleVan.Tests
 
         public WebPublicFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            Port = TestHost.FreePort();
 
             SettingsManager.Settings = new Settings { BillingIP = "127.0.0.1", BillingPort = Port };
             WebserverManager.Start();

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using BelleVan.Webserver;
 using Setting;
 using WatsonWebserver.Core;
@@ -18,10 +17,7 @@ namespace BelleVan.Tests
 
         public WebserverManagerFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = TestHost.FreePort();
 
             SettingsManager.Settings = new Settings { BillingIP = "127.0.0.1", BillingPort = port };
             WebserverManager.Start();
