@@ -127,6 +127,7 @@ namespace BelleVan.Tests
         [InlineData("GET", "/web/api/ranking?ID=1", null)]
         [InlineData("GET", "/web/api/guild/detail?name=Knights", null)]
         [InlineData("GET", "/web/api/event-schedule", null)]
+        [InlineData("GET", "/web/api/donation", null)]
         [InlineData("POST", "/web/api/account/email", "live-user")]
         public async Task HandlersReachingTheDatabaseAnswerTheirError(string method, string path, string token)
         {
@@ -135,14 +136,51 @@ namespace BelleVan.Tests
         }
 
         [Fact]
-        public async Task VoteAndDonationListsAnswerWithoutTheDatabase()
+        public async Task VoteListAnswersWithoutTheDatabase()
         {
             var sites = (JArray)(await Json(await Send("GET", "/web/api/vote")))["Data"];
             Assert.Equal(7, sites.Count);
             Assert.All(sites, s => Assert.True((bool)s["canVote"]));
+        }
 
-            var donation = await Json(await Send("GET", "/web/api/donation"));
-            Assert.Equal("paypal", (string)donation["Data"]["methods"][0]["id"]);
+        [Fact]
+        public async Task PayPalStartOrdersThePackageWithTheCallbackAsReturnUrl()
+        {
+            // PayPal's token and order calls, answered by a listener on this machine.
+            int paypalPort = TestHost.FreePort();
+            using var paypal = new HttpListener();
+            paypal.Prefixes.Add($"http://127.0.0.1:{paypalPort}/");
+            paypal.Start();
+            var order = Task.Run(async () =>
+            {
+                string body = null;
+                foreach (var answer in new[] { "{\"access_token\":\"tok\"}", "{\"id\":\"ORDER1\",\"links\":[{\"rel\":\"approve\",\"href\":\"https://pay/approve\"}]}" })
+                {
+                    var call = await paypal.GetContextAsync();
+                    body = await new StreamReader(call.Request.InputStream).ReadToEndAsync();
+                    var bytes = Encoding.UTF8.GetBytes(answer);
+                    await call.Response.OutputStream.WriteAsync(bytes);
+                    call.Response.Close();
+                }
+                return JObject.Parse(body);
+            });
+
+            // InitPayment hands the chosen PayPal package to InitPayPal once its row is read.
+            var initPayPal = typeof(WebActions).GetMethod("InitPayPal", BindingFlags.NonPublic | BindingFlags.Static);
+            var provider = new BelleVan.Database.Models._DonateProviders { Provider = "PayPal", Config = $"{{\"ClientId\":\"id\",\"ClientSecret\":\"s\",\"Endpoint\":\"http://127.0.0.1:{paypalPort}\",\"Currency\":\"USD\"}}" };
+            var package = new DonatePackageDto { Name = "Pack", Price = 50m, Silk = 500 };
+            WebserverManager.Server.Routes.PreAuthentication.Static.Add(WatsonWebserver.Core.HttpMethod.POST, "/test/paypal-init",
+                ctx => (Task)initPayPal.Invoke(null, new object[] { ctx, new UserSession { Jid = 7 }, provider, package }), WebserverManager.ExceptionHandler);
+
+            var response = await Send("POST", "/test/paypal-init", "{}");
+            var sent = await order;
+            Assert.Equal("CAPTURE", (string)sent["intent"]);
+            Assert.Equal("50.00", (string)sent["purchase_units"][0]["amount"]["value"]);
+            Assert.Equal("USD", (string)sent["purchase_units"][0]["amount"]["currency_code"]);
+            Assert.Equal($"http://127.0.0.1:{_fixture.Port}/web/api/donation/callback/paypal", (string)sent["application_context"]["return_url"]);
+            // The Pending log that the callback needs cannot be written without the database: no redirect is handed out.
+            Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+            Assert.Equal("Internal Error", (string)(await Json(response))["message"]);
         }
 
         [Fact]

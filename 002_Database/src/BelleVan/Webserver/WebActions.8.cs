@@ -104,6 +104,101 @@ public static partial class WebActions
         }
     }
 
+    // --- PAYPAL ---
+
+    private static async Task InitPayPal(HttpContextBase ctx, UserSession session,
+        _DonateProviders provider, DonatePackageDto package)
+    {
+        try
+        {
+            dynamic config = JsonConvert.DeserializeObject(provider.Config);
+            string clientId = config.ClientId;
+            string secret = config.ClientSecret;
+            string endpoint = config.Endpoint;
+            string currency = config.Currency;
+
+            byte[] authBytes = System.Text.Encoding.ASCII.GetBytes(clientId + ":" + secret);
+            _httpClient.DefaultRequestHeaders.Authorization =
+                new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(authBytes));
+
+            var respToken = await _httpClient.PostAsync(endpoint + "/v1/oauth2/token", new FormUrlEncodedContent(new[]
+            {
+                new KeyValuePair<string, string>("grant_type", "client_credentials")
+            }));
+            dynamic jsonToken = JsonConvert.DeserializeObject(await respToken.Content.ReadAsStringAsync());
+            string accessToken = jsonToken.access_token;
+
+            var baseUrl = GetBaseUrl(ctx);
+
+            var payload = new
+            {
+                intent = "CAPTURE",
+                purchase_units = new[]
+                {
+                    new
+                    {
+                        description = package.Name,
+                        amount = new { currency_code = currency, value = package.Price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) }
+                    }
+                },
+                application_context = new
+                {
+                    return_url = baseUrl + "/web/api/donation/callback/paypal",
+                    cancel_url = baseUrl + "/dashboard?tab=donation&status=failed"
+                }
+            };
+
+            var content = new StringContent(JsonConvert.SerializeObject(payload), System.Text.Encoding.UTF8,
+                "application/json");
+            _httpClient.DefaultRequestHeaders.Authorization =
+                new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", accessToken);
+
+            var resp = await _httpClient.PostAsync(endpoint + "/v2/checkout/orders", content);
+            var respStr = await resp.Content.ReadAsStringAsync();
+            dynamic respJson = JsonConvert.DeserializeObject(respStr);
+
+            if (resp.IsSuccessStatusCode && respJson?.id != null)
+            {
+                string orderId = respJson.id;
+                string url = null;
+                foreach (var link in respJson.links)
+                    if ((string)link.rel == "approve")
+                        url = link.href;
+
+                using (var van = new VanGuard())
+                {
+                    van.DonateLogs.Add(new DonateLog()
+                    {
+                        TransactionId = orderId,
+                        Provider = "PayPal",
+                        Status = "Pending",
+                        Amount = package.Price,
+                        Silk = package.Silk,
+                        Description = $"Wait for {package.Silk} Silk",
+                        JID = session.Jid,
+                        IpAddress = ctx.Request.Source.IpAddress
+                    });
+                    await van.SaveChangesAsync();
+                    await ctx.Response.Send(JsonConvert.SerializeObject(new
+                        { status = 200, data = new { redirectUrl = url } }));
+                }
+            }
+            else
+            {
+                Log.Error($"PayPal Init Error: {respStr}");
+                ctx.Response.StatusCode = 500;
+                await ctx.Response.Send(JsonConvert.SerializeObject(new
+                    { status = 500, message = "PayPal Error" }));
+            }
+        }
+        catch (Exception ex)
+        {
+            Log.Error($"InitPayPal Error: {ex}");
+            ctx.Response.StatusCode = 500;
+            await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 500, message = "Internal Error" }));
+        }
+    }
+
     private static async Task CallbackFawaterk(HttpContextBase ctx)
     {
         try

@@ -9,8 +9,32 @@ namespace BelleVan.Webserver
 {
     public static partial class WebActions
     {
-        // The donation routes hand each request to the provider's methods (WebActions.7 to .9).
-        private static Task GetDonationConfig(HttpContextBase ctx) => GetDonationMethods(ctx);
+        // The enabled providers, in their order, with their packages: what InitPayment accepts.
+        private static async Task GetDonationConfig(HttpContextBase ctx)
+        {
+            try
+            {
+                List<_DonateProviders> rows;
+                using (var van = new VanGuard())
+                    rows = await van.DonateProviders.Where(p => p.IsEnabled).OrderBy(p => p.SortOrder).ToListAsync();
+
+                var providers = rows.Select(p => new SimpleDonateProviderDto
+                {
+                    Provider = p.Provider,
+                    Image = p.Image,
+                    Packages = JsonConvert.DeserializeObject<List<DonatePackageDto>>(p.Packages)
+                }).ToList();
+
+                ctx.Response.StatusCode = 200;
+                await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 200, data = providers }));
+            }
+            catch (Exception ex)
+            {
+                Log.Error($"GetDonationConfig Error: {ex}");
+                ctx.Response.StatusCode = 500;
+                await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 500, message = "Internal Error" }));
+            }
+        }
 
         // Starts a payment of the signed-in user for the enabled provider's package of the given price.
         private static async Task InitPayment(HttpContextBase ctx)
@@ -55,6 +79,11 @@ namespace BelleVan.Webserver
                 if (provider.Provider.Equals("Fawaterk", StringComparison.OrdinalIgnoreCase))
                 {
                     await InitFawaterk(ctx, session, provider, package);
+                    return;
+                }
+                if (provider.Provider.Equals("PayPal", StringComparison.OrdinalIgnoreCase))
+                {
+                    await InitPayPal(ctx, session, provider, package);
                     return;
                 }
 
