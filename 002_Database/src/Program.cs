@@ -41,11 +41,14 @@ internal static class Program
         try
         {
             using var van = new VanGuard();
-            // Rows are read once at start; an EventExecuter job's Id is the row's Id + 7.
+            // Rows are read once at start; an EventExecuter job's Id is the row's Id + 7. A row whose
+            // cron Quartz refuses is logged and skipped.
             foreach (var task in await van.PanelTaskScheduler.ToListAsync())
-                await Schedule<BelleVan.Crontimer.Events.TaskScheduler>(scheduler, task.CronExpression, task.TaskId);
+                try { await Schedule<BelleVan.Crontimer.Events.TaskScheduler>(scheduler, task.CronExpression, task.TaskId); }
+                catch (Exception ex) { Log.Error($"Skipped _PanelTaskScheduler row {task.TaskId}: {ex.Message}"); }
             foreach (var scheduledEvent in await van.GameServerEventSchedulings.ToListAsync())
-                await Schedule<EventExecuter>(scheduler, scheduledEvent.CronTimerFormat, scheduledEvent.Id + 7);
+                try { await Schedule<EventExecuter>(scheduler, scheduledEvent.CronTimerFormat, scheduledEvent.Id + 7); }
+                catch (Exception ex) { Log.Error($"Skipped _GameServerEventScheduling row {scheduledEvent.Id}: {ex.Message}"); }
         }
         catch (Exception ex)
         {

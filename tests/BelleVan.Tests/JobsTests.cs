@@ -24,7 +24,7 @@ namespace BelleVan.Tests
     [Collection("static")]
     public class JobsTests
     {
-        private class ListSink : ILogEventSink
+        internal class ListSink : ILogEventSink
         {
             public readonly ConcurrentQueue<LogEvent> Events = new();
             public void Emit(LogEvent logEvent) => Events.Enqueue(logEvent);

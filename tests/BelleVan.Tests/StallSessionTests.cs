@@ -1,5 +1,7 @@
 using API.Server;
 using BelleVan.Stall;
+using Serilog;
+using Serilog.Events;
 using SilkroadSecurityAPI;
 using Xunit;
 
@@ -84,6 +86,37 @@ public class StallSessionTests
         }
         finally
         {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public async Task SessionLogsARefusedCharacterAndAConnectionTheServerCloses()
+    {
+        var log = new JobsTests.ListSink();
+        Log.Logger = new LoggerConfiguration().WriteTo.Sink(log).CreateLogger();
+        var server = new GameServer.Server(0);
+        server.AddAccount("owner", "pass", "1", "Stall83");
+        server.AddAccount("stalluser", "secret", "112233");
+        server.Start();
+        async Task Logged(string message)
+        {
+            for (int i = 0; i < 100 && !log.Events.Any(e => e.RenderMessage() == message); i++)
+                await Task.Delay(50);
+            Assert.Contains(log.Events, e => e.Level == LogEventLevel.Fatal && e.RenderMessage() == message);
+        }
+        try
+        {
+            // Another account holds the name, so the creation is refused.
+            await NewSession(83, "secret").Start("127.0.0.1", server.Port, true);
+            await Logged("[Stall83] The game server refused to create the character");
+
+            server.Stop();
+            await Logged("[Stall83] The game server closed the connection");
+        }
+        finally
+        {
+            StallManager.Sessions.TryRemove(83, out _);
             server.Stop();
         }
     }

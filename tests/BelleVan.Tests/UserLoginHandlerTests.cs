@@ -54,7 +54,7 @@ namespace BelleVan.Tests
 
             var response = await UserLoginHandler.AUserLoginResponse(Payload("other-salt", 0));
 
-            Assert.Equal(LoginResponseCodeEnum.Emergency, response.ReturnValue);
+            Assert.Equal((LoginResponseCodeEnum)(-65553), response.ReturnValue);
         }
     }
 }

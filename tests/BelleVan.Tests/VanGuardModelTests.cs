@@ -51,7 +51,10 @@ namespace BelleVan.Tests
             // StallManager; DatabaseManager resets _PanelStallAccounts at start
             Assert.Contains("FROM [_PanelStallAccounts]", van.PanelStallAccounts.Where(x => x.ID == charId).ToQueryString());
 
-            // WebActions.Register creates the web tables under these names
+            // Program.Main's events; DatabaseManager names their registrations _GameServerEventScheduling_Register_Participants
+            Assert.Contains("FROM [_GameServerEventScheduling] AS", van.GameServerEventSchedulings.ToQueryString());
+
+            // _WebVoteLog as WebActions.Register creates it; DonateLog's columns are not those of its _WebDonateLog
             Assert.Contains("FROM [_WebDonateLogs]", van.DonateLogs.ToQueryString());
             Assert.Contains("FROM [_WebVoteLog]", van.VoteLogs.ToQueryString());
         }

@@ -8,7 +8,7 @@ using BelleVan.Database.Context;
 namespace BelleVan.Crontimer
 {
     /// <summary>
-    /// The matching events' registrations (VanGuard GameServerMatchingRegisterParticipants), which
+    /// The matching events' registrations (VanGuard _GameServerMatchingRegisterParticipants), which
     /// hold participants by character name.
     /// </summary>
     internal static class MatchingRegistrations

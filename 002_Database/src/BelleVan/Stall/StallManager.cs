@@ -257,7 +257,7 @@ namespace BelleVan.Stall
                     await context.SaveChangesAsync();
 
 
-                    await WebserverManager.SendLog(WebserverManager.LogType.Notify, $"Successfully saved [{charName}] at _PanelStallAccount");
+                    await WebserverManager.SendLog(WebserverManager.LogType.Notify, $"Successfully saved [{charName}] at _PanelStallAccounts");
 
                     // The stall table is reloaded only after the new row has been saved.
                     await WebserverManager.ReloadStallTable();

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace Database.SILKROAD_R_SHARD;
 
 /// <summary>
@@ -9,8 +6,4 @@ namespace Database.SILKROAD_R_SHARD;
 public partial class AlliedClan
 {
     public int Id { get; set; }
-
-    public DateTime FoundationDate { get; set; }
-
-    public virtual ICollection<Guild> Guilds { get; set; } = new List<Guild>();
 }

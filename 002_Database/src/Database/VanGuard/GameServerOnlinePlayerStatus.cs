@@ -14,10 +14,4 @@ public partial class GameServerOnlinePlayerStatus
     public int Status { get; set; }
 
     public bool UsingMacro { get; set; }
-
-    public float PosX { get; set; }
-
-    public float PosY { get; set; }
-
-    public float PosZ { get; set; }
 }

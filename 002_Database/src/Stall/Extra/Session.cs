@@ -7,6 +7,7 @@ using Serilog;
 using SilkroadSecurityAPI;
 using BelleVan.Database.Context;
 using BelleVan.Stall;
+using BelleVan.Webserver;
 using Vanguard_GUI.Database.VanGuard;
 
 namespace Stall.Extra
@@ -43,7 +44,7 @@ namespace Stall.Extra
                 using (var context = new VanGuard())
                 {
                     var gateway = await context.GatewayForwardingPortDatas.FirstOrDefaultAsync()
-                        ?? throw new Exception("No _GatewayForwardingPortData entry gives the game server's address");
+                        ?? throw new Exception("No _GatewayForwardingPortDatas entry gives the game server's address");
                     host = gateway.MODULE_IP;
                     port = gateway.MODULE_PORT;
                 }
@@ -108,6 +109,8 @@ namespace Stall.Extra
                     await StallManager.HandleServer(packet, this);
                     await Handle(packet);
                 }
+                if (!_stopped)
+                    await WebserverManager.SendLog(WebserverManager.LogType.Fatal, $"[{SessionData["charname"]}] The game server closed the connection");
             }
             catch (Exception ex)
             {
@@ -148,6 +151,10 @@ namespace Stall.Extra
                     else if (packet.ReadUInt8() == 1)
                     {
                         await SendToServer(CharListRequest());
+                    }
+                    else
+                    {
+                        await WebserverManager.SendLog(WebserverManager.LogType.Fatal, $"[{SessionData["charname"]}] The game server refused to create the character");
                     }
                     break;
                 case 0x3013: // character spawned

@@ -21,8 +21,6 @@ public partial class SILKROAD_R_ACCOUNT : DbContext
 
     public virtual DbSet<global::Database.SILKROAD_R_ACCOUNT.TbUser> TbUsers { get; set; }
 
-    public virtual DbSet<global::Database.SILKROAD_R_ACCOUNT.TbUserTrialPeriod> TbUserTrialPeriods { get; set; }
-
     protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         => optionsBuilder.UseSqlServer(DatabaseManager.SroVtAccountConnectionString);
 
@@ -75,15 +73,6 @@ public partial class SILKROAD_R_ACCOUNT : DbContext
             entity.Property(e => e.SecPrimary).HasColumnName("sec_primary");
             entity.Property(e => e.SecContent).HasColumnName("sec_content");
             entity.Property(e => e.UserIp).HasColumnName("UserIP");
-        });
-
-        modelBuilder.Entity<global::Database.SILKROAD_R_ACCOUNT.TbUserTrialPeriod>(entity =>
-        {
-            entity.HasKey(e => e.Jid);
-
-            entity.ToTable("TB_UserTrialPeriod");
-
-            entity.Property(e => e.Jid).HasColumnName("JID");
         });
     }
 }

@@ -13,8 +13,6 @@ public partial class SILKROAD_R_SHARD : DbContext
     {
     }
 
-    public virtual DbSet<global::Database.SILKROAD_R_SHARD.AlliedClan> AlliedClans { get; set; }
-
     public virtual DbSet<global::Database.SILKROAD_R_SHARD.Char> Chars { get; set; }
 
     public virtual DbSet<global::Database.SILKROAD_R_SHARD.Guild> Guilds { get; set; }
@@ -57,17 +55,6 @@ public partial class SILKROAD_R_SHARD : DbContext
     /// </summary>
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
-        modelBuilder.Entity<global::Database.SILKROAD_R_SHARD.AlliedClan>(entity =>
-        {
-            entity.HasKey(e => e.Id);
-
-            entity.ToTable("_AlliedClans");
-
-            entity.Property(e => e.Id).HasColumnName("ID");
-
-            entity.HasMany(d => d.Guilds).WithOne().HasForeignKey(d => d.Alliance);
-        });
-
         modelBuilder.Entity<global::Database.SILKROAD_R_SHARD.Char>(entity =>
         {
             entity.HasKey(e => e.CharId);

@@ -11,8 +11,8 @@ public partial class VanGuard
     /// <summary>
     /// The VanGuard tables carry a leading underscore before the set's name, as the code's own SQL
     /// names them (_PanelStallAccounts, _GameServerMacroUseLimitations, _PanelModulesMonitor);
-    /// entities with a [Table] keep theirs. The web tables are named as WebActions.Register creates
-    /// them.
+    /// entities with a [Table] keep theirs. _WebVoteLog is named as WebActions.Register creates it;
+    /// DonateLog's columns are not those of Register's _WebDonateLog, so it maps to _WebDonateLogs.
     /// </summary>
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
@@ -23,6 +23,7 @@ public partial class VanGuard
                 modelBuilder.Entity(type).ToTable("_" + set.Name);
         }
 
+        modelBuilder.Entity<global::Database.VanGuard.GameServerEventScheduling>().ToTable("_GameServerEventScheduling");
         modelBuilder.Entity<global::Database.VanGuard.GameServerEventSchedulingRegisterParticipant>().ToTable("_GameServerEventScheduling_Register_Participants");
 
         modelBuilder.Entity<VoteLog>().ToTable("_WebVoteLog");

@@ -1,6 +1,0 @@
-namespace Database.SILKROAD_R_ACCOUNT;
-
-public partial class TbUserTrialPeriod
-{
-    public int Jid { get; set; }
-}
