@@ -70,23 +70,7 @@ public static partial class WebActions
                 string url = respJson.data.url;
                 string invoiceId = respJson.data.invoiceId;
 
-                using (var van = new VanGuard())
-                {
-                    van.DonateLogs.Add(new DonateLog()
-                    {
-                        TransactionId = invoiceId.ToString(),
-                        Provider = "Fawaterk",
-                        Status = "Pending",
-                        Amount = package.Price,
-                        Silk = package.Silk,
-                        Description = $"Wait for {package.Silk} Silk",
-                        JID = session.Jid,
-                        IpAddress = ctx.Request.Source.IpAddress
-                    });
-                    await van.SaveChangesAsync();
-                    await ctx.Response.Send(JsonConvert.SerializeObject(new
-                        { status = 200, data = new { redirectUrl = url } }));
-                }
+                await SavePendingDonation(ctx, session, package, "Fawaterk", invoiceId.ToString(), url);
             }
             else
             {
@@ -101,6 +85,30 @@ public static partial class WebActions
             Log.Error($"InitFawaterk Error: {ex}");
             ctx.Response.StatusCode = 500;
             await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 500, message = "Internal Error" }));
+        }
+    }
+
+    // Records the started payment as Pending, for the provider's callback to credit, and answers the
+    // payer's redirect URL.
+    private static async Task SavePendingDonation(HttpContextBase ctx, UserSession session,
+        DonatePackageDto package, string provider, string transactionId, string url)
+    {
+        using (var van = new VanGuard())
+        {
+            van.DonateLogs.Add(new DonateLog()
+            {
+                TransactionId = transactionId,
+                Provider = provider,
+                Status = "Pending",
+                Amount = package.Price,
+                Silk = package.Silk,
+                Description = $"Wait for {package.Silk} Silk",
+                JID = session.Jid,
+                IpAddress = ctx.Request.Source.IpAddress
+            });
+            await van.SaveChangesAsync();
+            await ctx.Response.Send(JsonConvert.SerializeObject(new
+                { status = 200, data = new { redirectUrl = url } }));
         }
     }
 
@@ -165,23 +173,7 @@ public static partial class WebActions
                     if ((string)link.rel == "approve")
                         url = link.href;
 
-                using (var van = new VanGuard())
-                {
-                    van.DonateLogs.Add(new DonateLog()
-                    {
-                        TransactionId = orderId,
-                        Provider = "PayPal",
-                        Status = "Pending",
-                        Amount = package.Price,
-                        Silk = package.Silk,
-                        Description = $"Wait for {package.Silk} Silk",
-                        JID = session.Jid,
-                        IpAddress = ctx.Request.Source.IpAddress
-                    });
-                    await van.SaveChangesAsync();
-                    await ctx.Response.Send(JsonConvert.SerializeObject(new
-                        { status = 200, data = new { redirectUrl = url } }));
-                }
+                await SavePendingDonation(ctx, session, package, "PayPal", orderId, url);
             }
             else
             {
