@@ -12,9 +12,9 @@ public static class FileHelper
         }
         catch (IOException)
         {
-            // If the file is still locked, schedule its deletion after reboot and copy the new one beside it as .new
-            MoveFileEx(destination, null, MoveFileFlags.MOVEFILE_DELAY_UNTIL_REBOOT);
+            // If the file is still locked, copy the new one beside it as .new and schedule it to replace the file after reboot
             File.Copy(source, destination + ".new", true);
+            MoveFileEx(destination + ".new", destination, MoveFileFlags.MOVEFILE_DELAY_UNTIL_REBOOT | MoveFileFlags.MOVEFILE_REPLACE_EXISTING);
         }
     }
 
@@ -24,6 +24,7 @@ public static class FileHelper
     [Flags]
     enum MoveFileFlags : uint
     {
+        MOVEFILE_REPLACE_EXISTING = 0x1,
         MOVEFILE_DELAY_UNTIL_REBOOT = 0x4
     }
 }

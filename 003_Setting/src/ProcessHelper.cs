@@ -7,15 +7,21 @@ public static class ProcessHelper
         bool killedAny = false;
         string normalizedTarget = Path.GetFullPath(directoryPath);
 
-        foreach (var proc in Process.GetProcesses())
+        foreach (var process in Process.GetProcesses())
         {
-            if (proc.Id == Process.GetCurrentProcess().Id)
+            using var proc = process;
+            if (proc.Id == Environment.ProcessId)
                 continue;
 
+            string? procDir;
             try
             {
                 if (IsProtectedProcess(proc))
                     continue;
+
+                // A process whose module can't be read is not known to be in the target folder.
+                string path = proc.MainModule?.FileName ?? "";
+                procDir = Path.GetFullPath(Path.GetDirectoryName(path) ?? "");
             }
             catch
             {
@@ -25,9 +31,6 @@ public static class ProcessHelper
 
             try
             {
-                string path = proc.MainModule?.FileName ?? "";
-                string? procDir = Path.GetFullPath(Path.GetDirectoryName(path) ?? "");
-
                 if (excludeUpdate)
                 {
                     if (proc.ProcessName.ToLower().Contains("vanguardupdater"))

@@ -76,6 +76,18 @@ public class SroItemStatsServiceTests
     }
 
     [Theory]
+    [InlineData(6, "ITEM_CH_SWORD_11_A_RARE", "Weapon", "Hand")]
+    [InlineData(4, "ITEM_CH_SHIELD_11_A_RARE", "Shield", "Hand")]
+    [InlineData(5, "ITEM_CH_EARRING_11_A_RARE", "Accessory", "Earring")]
+    [InlineData(12, "ITEM_EU_NECKLACE_11_A_RARE", "Accessory", "Necklace")]
+    public void EquipmentTypeAndSlotFollowTheThirdTypeId(byte typeId3, string codeName, string type, string slot)
+    {
+        var common = new RefObjCommon { CodeName128 = codeName, TypeId1 = 3, TypeId2 = 1, TypeId3 = typeId3, ReqLevel1 = 96 };
+
+        Assert.Equal((type, slot, 10), SroItemStatsService.GetItemTypeInfo(SwordItem, common));
+    }
+
+    [Theory]
     [InlineData(1, "Recovery pill/COS/Repair")]
     [InlineData(9, "Item")]
     public void NonEquipmentItem(byte typeId3, string expectedType)

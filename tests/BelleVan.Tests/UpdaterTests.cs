@@ -89,6 +89,8 @@ public class UpdaterTests : IDisposable
         Assert.Equal(["/files/updates/update-package-1.2.zip"], requested);
         Assert.Equal("new game", File.ReadAllText(Path.Combine(gameServer, "GameServer.dll")));
         Assert.Contains($"{Path.Combine(agentServer, "AgentServer.dll")} Not Found!", output);
+        // Processes whose module can't be read (kernel threads here) are outside the module folder.
+        Assert.DoesNotContain("Falling back to taskkill", output);
         Assert.False(File.Exists(Path.Combine(agentServer, "AgentServer.dll")));
         Assert.Equal("SELECT 1", File.ReadAllText(Path.Combine(_app, "updates", "1.2", "sql", "001.sql")));
         Assert.Equal("copied", File.ReadAllText(Path.Combine(_app, "notes.txt")));

@@ -47,10 +47,12 @@ namespace BelleVan.Tests
             Assert.Equal(BitConverter.IsLittleEndian ? new byte[] { 5, 0, 0, 10 } : new byte[] { 10, 0, 0, 5 }, UserLoginHandler.IP2Bin("10.0.0.5"));
         }
 
-        [Fact]
-        public async Task Portal_login_with_a_wrongly_salted_payload_answers_Emergency_before_the_database()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task Login_with_a_wrongly_salted_payload_answers_Emergency_before_the_database(bool portalVerification)
         {
-            SettingsManager.Settings = new Settings { SaltKey = Salt, ServiceCompany = Company, AllowPortalVerification = true };
+            SettingsManager.Settings = new Settings { SaltKey = Salt, ServiceCompany = Company, AllowPortalVerification = portalVerification };
 
             var response = await UserLoginHandler.AUserLoginResponse(Payload("other-salt", 0));
 

@@ -123,6 +123,7 @@ namespace BelleVan.Tests
         }
 
         [Theory]
+        [InlineData("GET", "/web/api/home", null)]
         [InlineData("GET", "/web/api/news", null)]
         [InlineData("GET", "/web/api/ranking?ID=1", null)]
         [InlineData("GET", "/web/api/guild/detail?name=Knights", null)]

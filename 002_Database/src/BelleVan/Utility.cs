@@ -297,7 +297,7 @@ namespace BelleVan
         public static async Task UpdateCircleState(int CharID, bool bInside)
         {
             using (var context = new BelleVan.Database.Context.VanGuard())
-                await context.Database.ExecuteSqlRawAsync($"EXEC _ShardManagerSendPacketToPlayer {CharID}, 0x300A, '09 00 05 {bInside}'");
+                await context.Database.ExecuteSqlRawAsync($"EXEC _ShardManagerSendPacketToPlayer {CharID}, 0x300A, '09 00 05 {(bInside ? "01" : "00")}'");
         }
 
         /// <summary>
@@ -367,10 +367,10 @@ namespace BelleVan
         public static async Task UpdateRemainingCount(int CharID, int nCount)
         {
             // BitConverter emits the four bytes of nCount in machine byte order, and each byte is
-            // written as three decimal digits. For example, 300 on a little-endian host gives
-            // bytes 44, 1, 0, 0 and the text "044 001 000 000".
+            // written as two hex digits. For example, 300 on a little-endian host gives
+            // bytes 0x2C, 0x01, 0, 0 and the text "2C 01 00 00".
             byte[] bytes = BitConverter.GetBytes(nCount);
-            string result = string.Join(" ", bytes.Select(b => b.ToString("D3")));
+            string result = string.Join(" ", bytes.Select(b => b.ToString("X2")));
             // The fixed prefix goes before the count bytes, so the payload is the prefix followed
             // by the four formatted bytes.
             string data = "38 00 " + result;

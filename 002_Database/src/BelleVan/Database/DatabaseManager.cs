@@ -58,7 +58,7 @@ public class DatabaseManager : IDatabaseManager
                 Log.Information($"Successfully connected to the database :)");
 
                 // Fire-and-forget: the constructor does not wait, and an exception inside this
-                // task never reaches the catch below.
+                // task never reaches the catch below; it is logged when the task fails.
                 Task.Run(async () =>
                 {
                     await using var van = new VanGuard();
@@ -71,7 +71,7 @@ public class DatabaseManager : IDatabaseManager
                     await van.Database.ExecuteSqlAsync($"Use VanGuard_Events; INSERT INTO _Events_Data ([Type], Data1, Data2) VALUES(0, 'LastCreatedPartyMatchingID', 0)");
                     // Resets every stall account status to 0 at startup.
                     await van.Database.ExecuteSqlAsync($"UPDATE _PanelStallAccounts SET Status = 0");
-                });
+                }).ContinueWith(t => Log.Error(t.Exception + "An error occurred while resetting the database"), TaskContinuationOptions.OnlyOnFaulted);
             }
             else
             {

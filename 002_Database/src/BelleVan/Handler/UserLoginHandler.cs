@@ -42,8 +42,18 @@ public static class UserLoginHandler
     public static async Task<AUserLoginResponse> AUserLoginResponse(string values)
     {
         // Built before the portal check so both paths read UserId and HashedUserPassword from the
-        // same decoded payload; Validate is called only on the portal path.
+        // same decoded payload, which Validate checks first.
         var request = new CheckUserRequest(values, Setting.SettingsManager.Settings.SaltKey, Setting.SettingsManager.Settings.ServiceCompany, 60);
+
+        // Validation runs before either path, so a payload that fails the salt check reaches
+        // neither the portal procedure nor TB_User.
+        if (!request.Validate())
+        {
+            Log.Error("Couldn't validate request. SaltKey mismatch. [Error Code: {ErrorCode}] - User: {UserId}", -65553, request.UserId);
+            // Emergency, not WrongPassword, so a bad payload can be told apart from bad
+            // credentials.
+            return new() { ReturnValue = LoginResponseCodeEnum.Emergency };
+        }
 
         // Fallback path: when portal check is disabled, authenticate against the account database.
         if (!Setting.SettingsManager.Settings.AllowPortalVerification)
@@ -77,16 +87,6 @@ public static class UserLoginHandler
            
         }
         
-        // Validation runs only on the portal path, so a payload that fails the salt check is still
-        // checked against TB_User when portal verification is off.
-        if (!request.Validate())
-        {
-            Log.Error("Couldn't validate request. SaltKey mismatch. [Error Code: {ErrorCode}] - User: {UserId}", -65553, request.UserId);
-            // Emergency, not WrongPassword, so a bad payload can be told apart from bad
-            // credentials.
-            return new() { ReturnValue = LoginResponseCodeEnum.Emergency };
-        }
-
         AUserLoginResponse? userResponse = null;
         // The connection comes from the EF context, so it is disposed together with the context
         // when this block ends.

@@ -153,17 +153,20 @@ namespace BelleVan.Stall
                     foreach (var entry in entries)
                     {
                         var itemInfo = await GetItemSlotAndDataByRefItemIDA(charId, entry.RefObjID);
-                        // Items with no inventory stack are skipped without using up an index, so
-                        // stall indexes stay consecutive.
+                        // Items with no inventory stack are skipped but still use up their index,
+                        // so each listed item's stall index is its position in entries.
                         if (itemInfo == null || !itemInfo.Value.Slot.HasValue)
+                        {
+                            index++;
                             continue;
+                        }
 
                         int networkTypeId = await GetNetworkTypeId(entry.RefObjID);
 
                         var pck2 = new Packet(0x70B2);
                         pck2.WriteUInt8(2);
-                        // The index goes up only for items that are actually sent, so the first
-                        // listed item is 0, the next is 1, and so on.
+                        // The index is the item's position among the configured entries, the
+                        // same position OnPurchase reads back from the stall slot.
                         pck2.WriteUInt8(index);
                         pck2.WriteUInt8(itemInfo.Value.Slot);
                         pck2.WriteUInt16(itemInfo.Value.Data);
@@ -218,8 +221,7 @@ namespace BelleVan.Stall
                         if (entry.AutoRefillItems)
                         {
                             // Sent with 0 before the refill and the relisting, and sent again with
-                            // 1 at the end. If the method returns early because the item has no
-                            // stack, the closing packet is never sent.
+                            // 1 at the end, also when the item has no stack to relist.
                             var pck = new Packet(0x70B2);
                             pck.WriteUInt8(5);
                             pck.WriteUInt8(0);
@@ -237,27 +239,26 @@ namespace BelleVan.Stall
 
                             int charId = await Utility.GetUserCharIDByName((string)session.SessionData["charname"]);
                             var itemInfo = await GetItemSlotAndDataByRefItemIDA(charId, item.RefObjID);
-                            if (itemInfo == null ||
-                                !itemInfo.Value.Slot.HasValue)
+                            if (itemInfo != null &&
+                                itemInfo.Value.Slot.HasValue)
                             {
-                                return;
+                                int networkTypeId = await GetNetworkTypeId(item.RefObjID);
+
+                                var pck2 = new Packet(0x70B2);
+                                pck2.WriteUInt8(2);
+                                // The item is relisted under the stall slot that was bought, not under
+                                // a newly counted index.
+                                pck2.WriteUInt8(slot);
+                                pck2.WriteUInt8(itemInfo.Value.Slot);
+                                pck2.WriteUInt16(itemInfo.Value.Data);
+                                
+                                pck2.WriteUInt64(item.Price);
+                                pck2.WriteUInt32(networkTypeId);
+                                pck2.WriteUInt16(0);
+                                await session.SendToServer(pck2);
+
+                                await Task.Delay(1000); 
                             }
-                            int networkTypeId = await GetNetworkTypeId(item.RefObjID);
-
-                            var pck2 = new Packet(0x70B2);
-                            pck2.WriteUInt8(2);
-                            // The item is relisted under the stall slot that was bought, not under
-                            // a newly counted index.
-                            pck2.WriteUInt8(slot);
-                            pck2.WriteUInt8(itemInfo.Value.Slot);
-                            pck2.WriteUInt16(itemInfo.Value.Data);
-                            
-                            pck2.WriteUInt64(item.Price);
-                            pck2.WriteUInt32(networkTypeId);
-                            pck2.WriteUInt16(0);
-                            await session.SendToServer(pck2);
-
-                            await Task.Delay(1000); 
                             var pckStall = new Packet(0x70B2);
                             pckStall.WriteUInt8(5);
                             pckStall.WriteUInt8(1);

@@ -80,7 +80,7 @@ namespace BelleVan.Stall
             }
             catch (Exception ex)
             {
-  
+                await WebserverManager.SendLog(WebserverManager.LogType.Fatal, $"Failed to save the status of {Id}: {ex}");
             }
             await WebserverManager.ReloadStallTable();
         }

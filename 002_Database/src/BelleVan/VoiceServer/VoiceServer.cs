@@ -71,8 +71,9 @@ namespace BelleVan.VoiceServer
                 _timer.Elapsed += TimerElapsed;
                 Start();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Error($"[VoiceServer] Failed to start: {ex}");
             }
         }
 
@@ -91,8 +92,8 @@ namespace BelleVan.VoiceServer
         public void Stop()
         {
             _cts.Cancel();
-            _timer.Stop();
-            _udpServer.Close();
+            _timer?.Stop();
+            _udpServer?.Close();
             _receiveChannel.Writer.Complete();
             _sendChannel.Writer.Complete();
         }
@@ -231,9 +232,12 @@ namespace BelleVan.VoiceServer
                 foreach (var kvp in updatedParties)
                     _parties.AddOrUpdate(kvp.Key, kvp.Value, (_, _) => kvp.Value);
 
-                _partyMembers.Clear();
+                foreach (var key in _partyMembers.Keys)
+                    if (!newPartyMembers.ContainsKey(key))
+                        _partyMembers.TryRemove(key, out _);
+
                 foreach (var kvp in newPartyMembers)
-                    _partyMembers.TryAdd(kvp.Key, kvp.Value);
+                    _partyMembers[kvp.Key] = kvp.Value;
             }
             catch (Exception)
             {

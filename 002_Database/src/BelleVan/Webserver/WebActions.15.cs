@@ -24,6 +24,7 @@ namespace BelleVan.Webserver
             // lookups against shard.
             using var cn = new VanGuard();
             using var shard = new SILKROAD_R_SHARD();
+            using var account = new SILKROAD_R_ACCOUNT();
 
             var query = cn.WebUniqueKillsLogs.AsQueryable();
 
@@ -66,7 +67,7 @@ namespace BelleVan.Webserver
                 string iconFile = mData?.AssocFileIcon128 ?? "";
 
                 // Lookup Real Name via Rigid String
-                string mobParam = await new SILKROAD_R_ACCOUNT().RigidItemNameDescs.Where(x => x.StrId == mobNameStr).Select(x => x.Eng).FirstOrDefaultAsync();
+                string mobParam = await account.RigidItemNameDescs.Where(x => x.StrId == mobNameStr).Select(x => x.Eng).FirstOrDefaultAsync();
 
                 // The rigid-string lookup is keyed by the string id, so a missing translation
                 // shows "Unknown Identity" even when the monster row exists.

@@ -63,10 +63,9 @@ namespace BelleVan.Webserver
                     else if (sort == "oldest") query = query.OrderBy(x => x.RegDate);
                     else query = query.OrderByDescending(x => x.RegDate);
 
-                    // Only the first 200 live offers in the chosen sort order are read. Category,
-                    // search and paging all run in memory on those 200, so Total never exceeds 200
-                    // and matches beyond them are never returned.
-                    var marketItems = await query.Take(200).ToListAsync();
+                    // Every live offer is read in the chosen sort order. Category, search and
+                    // paging all run in memory on them, so Total counts every match.
+                    var marketItems = await query.ToListAsync();
                     
                     var refIds = marketItems.Select(x => x.RefItemId).Distinct().ToList();
                     // The reference rows are loaded once for all offers and matched in memory,
@@ -193,8 +192,8 @@ namespace BelleVan.Webserver
                             });
                         }
 
-                        // Total counts every offer that passed filtering among the 200 read, not
-                        // just the current page.
+                        // Total counts every offer that passed filtering, not just the current
+                        // page.
                         int totalCount = results.Count;
                         var pagedResults = results.Skip((page - 1) * pageSize).Take(pageSize).ToList();
 

@@ -215,7 +215,7 @@ namespace BelleVan.Webserver
                              icon = $"/assets/images/chars/{victim.RefObjId}.png";
                         }
                         
-                        activities.Add(new ActivityLogDto { Type = "PVP", Message = $"Defeated <span class='highlight'>{charName}</span> in PVP", Date = l.Date, Data = charName, Icon = icon, IsImage = icon.Contains("/") });
+                        activities.Add(new ActivityLogDto { Type = "PVP", Message = $"Defeated <span class='highlight'>{System.Net.WebUtility.HtmlEncode(charName)}</span> in PVP", Date = l.Date, Data = charName, Icon = icon, IsImage = icon.Contains("/") });
                     }
                 }
                 

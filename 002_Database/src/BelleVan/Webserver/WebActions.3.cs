@@ -181,7 +181,7 @@ namespace BelleVan.Webserver
 
                 using var vanContext = new BelleVan.Database.Context.VanGuard();
                 // The body is read as a full _WebNews, but only Title, Category, Content and
-                // ImageURL are copied. Date and Descr keep their stored values.
+                // ImageURL (when given) are copied. Date and Descr keep their stored values.
                 var existing = await vanContext.WebNews.FindAsync(req.ID);
                 // An unknown ID changes nothing and still answers 200 "News updated".
                 if (existing != null)
@@ -189,7 +189,7 @@ namespace BelleVan.Webserver
                     existing.Title = req.Title;
                     existing.Category = req.Category;
                     existing.Content = req.Content;
-                    existing.ImageURL = req.ImageURL ?? req.ImageURL;
+                    existing.ImageURL = req.ImageURL ?? existing.ImageURL;
                     await vanContext.SaveChangesAsync();
 
                     // Clear both home and dedicated news cache
@@ -222,7 +222,7 @@ namespace BelleVan.Webserver
                 var req = JsonConvert.DeserializeObject<AddDownloadRequest>(body);
 
                 // Parse Size (e.g. "800 MB") into integer bytes
-                int sizeBytes = 0;
+                long sizeBytes = 0;
                 if (!string.IsNullOrEmpty(req.Size))
                 {
                     string s = req.Size.Trim().ToUpper();
@@ -243,7 +243,7 @@ namespace BelleVan.Webserver
                     {
                         // Units are binary and the cast drops any fraction. For example, "800 MB"
                         // gives 800 × 1,048,576 = 838,860,800, and "1.5 KB" gives 1,536.
-                        sizeBytes = (int)(val * multiplier);
+                        sizeBytes = (long)(val * multiplier);
                     }
                 }
 

@@ -66,7 +66,7 @@ namespace BelleVan.Webserver
                 var req = JsonConvert.DeserializeObject<PageRequest>(body);
 
                 using var vanContext = new VanGuard();
-                if (await vanContext.WebPages.AnyAsync(p => p.Slug == req.Slug))
+                if (await vanContext.WebPages.AnyAsync(p => p.Slug == req.Slug.ToLower().Trim()))
                 {
                     ctx.Response.StatusCode = (int)HttpStatusCode.BadRequest;
                     await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 400, data = "Slug already exists" }));
@@ -125,7 +125,7 @@ namespace BelleVan.Webserver
 
                 // The uniqueness check runs only when the slug changes, so saving a page with its
                 // own slug unchanged does not count as a clash with itself.
-                if (page.Slug != req.Slug && await vanContext.WebPages.AnyAsync(p => p.Slug == req.Slug))
+                if (page.Slug != req.Slug.ToLower().Trim() && await vanContext.WebPages.AnyAsync(p => p.Slug == req.Slug.ToLower().Trim()))
                 {
                     ctx.Response.StatusCode = (int)HttpStatusCode.BadRequest;
                     await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 400, data = "Slug already exists" }));

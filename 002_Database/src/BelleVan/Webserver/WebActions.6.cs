@@ -88,6 +88,8 @@ namespace BelleVan.Webserver
             catch (Exception ex)
             {
                 Log.Error($"GetHome Error: {ex.Message}");
+                ctx.Response.StatusCode = 500;
+                await ctx.Response.Send(JsonConvert.SerializeObject(new { status_code = 500, message = "Internal Server Error" }));
             }
         }
 
@@ -175,9 +177,9 @@ namespace BelleVan.Webserver
 
         private static string GetSoxType(string codeName)
         {
-            if (codeName.Contains("_A_RARE") || codeName.Contains("_RARE")) return "SOS"; // Focusing on rare/sox detection
             if (codeName.Contains("_B_RARE")) return "SOM";
             if (codeName.Contains("_C_RARE")) return "SUN";
+            if (codeName.Contains("_A_RARE") || codeName.Contains("_RARE")) return "SOS"; // Focusing on rare/sox detection
             return "Normal";
         }
 
@@ -222,13 +224,12 @@ namespace BelleVan.Webserver
                     return;
                 }
 
-                if (string.IsNullOrEmpty(request.CaptchaId) || string.IsNullOrEmpty(request.CaptchaCode) || !_activeCaptchas.TryGetValue(request.CaptchaId, out var captcha) || captcha.Expiry < DateTime.Now || !captcha.Code.Equals(request.CaptchaCode, StringComparison.OrdinalIgnoreCase))
+                if (string.IsNullOrEmpty(request.CaptchaId) || string.IsNullOrEmpty(request.CaptchaCode) || !_activeCaptchas.TryGetValue(request.CaptchaId, out var captcha) || captcha.Expiry < DateTime.Now || !captcha.Code.Equals(request.CaptchaCode, StringComparison.OrdinalIgnoreCase) || !_activeCaptchas.TryRemove(request.CaptchaId, out _))
                 {
                     ctx.Response.StatusCode = 400;
                     await ctx.Response.Send(JsonConvert.SerializeObject(new { status_code = 400, message = "Invalid or expired captcha" }));
                     return;
                 }
-                _activeCaptchas.TryRemove(request.CaptchaId, out _);
 
                 using (SILKROAD_R_ACCOUNT context = new SILKROAD_R_ACCOUNT())
                 {
@@ -307,13 +308,12 @@ namespace BelleVan.Webserver
                 }
 
                 // Captcha validation (Re-using the same captcha map for registration too)
-                if (string.IsNullOrEmpty(request.CaptchaId) || string.IsNullOrEmpty(request.CaptchaCode) || !_activeCaptchas.TryGetValue(request.CaptchaId, out var captcha) || captcha.Expiry < DateTime.Now || !captcha.Code.Equals(request.CaptchaCode, StringComparison.OrdinalIgnoreCase))
+                if (string.IsNullOrEmpty(request.CaptchaId) || string.IsNullOrEmpty(request.CaptchaCode) || !_activeCaptchas.TryGetValue(request.CaptchaId, out var captcha) || captcha.Expiry < DateTime.Now || !captcha.Code.Equals(request.CaptchaCode, StringComparison.OrdinalIgnoreCase) || !_activeCaptchas.TryRemove(request.CaptchaId, out _))
                 {
                     ctx.Response.StatusCode = 400;
                     await ctx.Response.Send(JsonConvert.SerializeObject(new { status_code = 400, message = "Invalid or expired captcha" }));
                     return;
                 }
-                _activeCaptchas.TryRemove(request.CaptchaId, out _);
 
                 using (SILKROAD_R_ACCOUNT context = new SILKROAD_R_ACCOUNT())
                 {

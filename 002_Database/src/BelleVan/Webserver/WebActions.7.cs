@@ -224,8 +224,9 @@ namespace BelleVan.Webserver
                     await ctx.Response.Send("OK");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Error($"ProcessVotePostback Error: {ex}");
                 ctx.Response.StatusCode = 500;
                 await ctx.Response.Send("Internal Server Error");
             }

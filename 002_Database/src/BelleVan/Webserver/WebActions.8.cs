@@ -213,11 +213,26 @@ public static partial class WebActions
             using (var van = new VanGuard())
             {
                 var log = await van.DonateLogs.FirstOrDefaultAsync(l => l.TransactionId == invoiceId && l.Status == "Pending");
+                // The payer's return proves nothing: Fawaterk is asked whether the invoice is paid.
+                bool paid = false;
                 if (log != null)
                 {
-                    log.Status = "Success";
+                    var provider = await van.DonateProviders.FirstOrDefaultAsync(p => p.Provider == "Fawaterk");
+                    dynamic config = JsonConvert.DeserializeObject(provider.Config);
+                    string apiKey = config.ApiKey;
+                    string endpoint = config.Endpoint;
+                    var invoiceRequest = new HttpRequestMessage(System.Net.Http.HttpMethod.Get, endpoint + "/api/v2/getInvoiceData/" + invoiceId);
+                    invoiceRequest.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", apiKey);
+                    var respInvoice = await _httpClient.SendAsync(invoiceRequest);
+                    dynamic invoice = JsonConvert.DeserializeObject(await respInvoice.Content.ReadAsStringAsync());
+                    paid = respInvoice.IsSuccessStatusCode && (int?)invoice?.data?.paid == 1;
+                }
+                // The log leaves Pending in one statement before the silk is given, so a second
+                // callback for the same invoice finds nothing to credit.
+                if (paid && await van.DonateLogs.Where(l => l.TransactionId == invoiceId && l.Status == "Pending")
+                        .ExecuteUpdateAsync(u => u.SetProperty(l => l.Status, "Success")) == 1)
+                {
                     await GiveSilk(log.JID, log.Silk, 0);
-                    await van.SaveChangesAsync();
 
                     var baseUrl = GetBaseUrl(ctx);
                     ctx.Response.StatusCode = 302;

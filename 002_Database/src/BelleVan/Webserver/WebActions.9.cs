@@ -203,11 +203,12 @@ namespace BelleVan.Webserver
                         status = captureJson.status;
                     }
 
-                    if (status == "COMPLETED")
+                    // The log is marked in one statement before the silk is given, so a second
+                    // callback for the same order finds nothing to credit.
+                    if (status == "COMPLETED" && await van.DonateLogs.Where(l => l.TransactionId == token && l.Status != "Success")
+                            .ExecuteUpdateAsync(u => u.SetProperty(l => l.Status, "Success")) == 1)
                     {
-                        log.Status = "Success";
                         await GiveSilk(log.JID, log.Silk, 0);
-                        await van.SaveChangesAsync();
 
                         string successUrl = GetBaseUrl(ctx);
                         ctx.Response.StatusCode = 302;

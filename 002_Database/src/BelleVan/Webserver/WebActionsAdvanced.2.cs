@@ -45,10 +45,10 @@ namespace BelleVan.Webserver
             DateTime? endDate = null;
             string search = null;
 
-            // If parsing fails, TryParse sets the value to 0, not the default. A bad page or limit
-            // value therefore becomes 0 instead of 1 or 50.
-            if (ctx.Request.Query.Elements.AllKeys.Contains("page")) int.TryParse(ctx.Request.Query.Elements["page"], out page);
-            if (ctx.Request.Query.Elements.AllKeys.Contains("limit")) int.TryParse(ctx.Request.Query.Elements["limit"], out limit);
+            // If parsing fails, TryParse sets the value to 0, so a bad page or limit value is put
+            // back to its default of 1 or 50.
+            if (ctx.Request.Query.Elements.AllKeys.Contains("page") && !int.TryParse(ctx.Request.Query.Elements["page"], out page)) page = 1;
+            if (ctx.Request.Query.Elements.AllKeys.Contains("limit") && !int.TryParse(ctx.Request.Query.Elements["limit"], out limit)) limit = 50;
             if (ctx.Request.Query.Elements.AllKeys.Contains("type")) type = ctx.Request.Query.Elements["type"];
             
             if (ctx.Request.Query.Elements.AllKeys.Contains("search")) search = ctx.Request.Query.Elements["search"];

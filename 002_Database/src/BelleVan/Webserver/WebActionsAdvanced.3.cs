@@ -153,13 +153,14 @@ namespace BelleVan.Webserver
                 }
 
                 var accList = new List<object>();
+                int total;
                 using (var db = new SILKROAD_R_ACCOUNT())
                 {
                     var query = db.TbUsers.AsQueryable();
                     // The search term matches either the user id or the IP as a substring.
                     if (!string.IsNullOrEmpty(search)) query = query.Where(u => u.StrUserId.Contains(search) || u.UserIp.Contains(search));
 
-                    int total = await query.CountAsync();
+                    total = await query.CountAsync();
                     // Accounts are paged and sorted independently of the character lookup. An
                     // account with no recent characters still appears, with CharCount set to 0.
                     var users = await query.OrderByDescending(u => u.LastLoginTime).Skip((page - 1) * max).Take(max).ToListAsync();
@@ -170,9 +171,9 @@ namespace BelleVan.Webserver
                         accList.Add(new { UserNo = u.UsersNo.ToString(), UserId = u.StrUserId, Ip = u.UserIp ?? "Unknown", Email = (string?)null, LastLogin = u.LastLoginTime, CharCount = chars.Count, Chars = (object)chars });
                     }
                 }
-                await context.Response.Send(JsonConvert.SerializeObject(new { Status = 200, Message = "Success", Data = accList, TotalRecords = 0 }));
+                await context.Response.Send(JsonConvert.SerializeObject(new { Status = 200, Message = "Success", Data = accList, TotalRecords = total }));
             }
-            catch (Exception ex) { await context.Response.Send(ex.Message); }
+            catch (Exception ex) { context.Response.StatusCode = 500; await context.Response.Send(JsonConvert.SerializeObject(new WebMessage<int, string>(500, ex.Message))); }
         }
 
         public static async Task GetGmTransfers(HttpContextBase context)
@@ -238,7 +239,7 @@ namespace BelleVan.Webserver
             {
                 // The executable is resolved relative to the working directory. If it fails to
                 // start, the catch turns that into a 500 response.
-                Process.Start("PatchServer.exe");
+                Process.Start("PatchServer.exe")?.Dispose();
                 await context.Response.Send(JsonConvert.SerializeObject(new WebMessage<int, string>(200, "Patch Server Triggered")));
             }
             catch (Exception ex) { context.Response.StatusCode = 500; await context.Response.Send(ex.Message); }
@@ -349,7 +350,12 @@ namespace BelleVan.Webserver
                 }
                 await context.Response.Send(JsonConvert.SerializeObject(new WebMessage<int, string>(200, "Saved")));
             }
-            catch { context.Response.StatusCode = 500; }
+            catch (Exception ex)
+            {
+                Log.Error($"SaveEventFlags Error: {ex}");
+                context.Response.StatusCode = 500;
+                await context.Response.Send(JsonConvert.SerializeObject(new WebMessage<int, string>(500, "Internal Server Error")));
+            }
         }
     }
 }

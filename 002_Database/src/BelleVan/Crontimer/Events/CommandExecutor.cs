@@ -31,7 +31,7 @@ namespace BelleVan.Crontimer.Events
                 isRunning = true;
                 try
                 {
-                    var ctx = new VanGuard();
+                    using var ctx = new VanGuard();
 
                     // Only due commands are loaded; later-dated rows stay queued for a future run.
                     var commands = await ctx.GUICommands.Where(x => x.ExecuteDate <= DateTime.Now).ToListAsync();
@@ -103,16 +103,16 @@ namespace BelleVan.Crontimer.Events
                                 break;
                             case GUICommandType.ModulesPing:
                                 {
-                                    // Missing values fall back to zero, but a non-numeric value
-                                    // throws outside the inner try and aborts the whole run before
-                                    // the batch is removed.
-                                    var sModuleId = Convert.ToInt16(command.Data1 == null ? "0" : command.Data1);
-                                    int iPing = Convert.ToInt32(command.Data2 == null ? "0" : command.Data2);
-                                    int iOverlap = Convert.ToInt32(command.Data3 == null ? "0" : command.Data3);
-                                    int iOnline = Convert.ToInt32(command.Data4 == null ? "0" : command.Data4);
-
+                                    // Missing values fall back to zero; a non-numeric value throws
+                                    // inside the try, is logged, and the command is still removed
+                                    // with the batch.
                                     try
                                     {
+                                        var sModuleId = Convert.ToInt16(command.Data1 == null ? "0" : command.Data1);
+                                        int iPing = Convert.ToInt32(command.Data2 == null ? "0" : command.Data2);
+                                        int iOverlap = Convert.ToInt32(command.Data3 == null ? "0" : command.Data3);
+                                        int iOnline = Convert.ToInt32(command.Data4 == null ? "0" : command.Data4);
+
                                         using var modCtx = new VanGuard();
                                         var mod = await modCtx.PanelModulesMonitor.FirstOrDefaultAsync(x => x.ModuleID == sModuleId);
 
@@ -178,6 +178,9 @@ namespace BelleVan.Crontimer.Events
                                 }
                                 break;
                             case GUICommandType.OTPVerification:
+                                // A non-numeric field is logged and the command is still removed
+                                // with the batch.
+                                try
                                 {
                                     var target = command.Data1 ?? "";
                                     // Channel and gateway default to 2 when absent; a generated
@@ -189,10 +192,19 @@ namespace BelleVan.Crontimer.Events
                                     await TwilioHandler.HandleRequest(target, channel, gateway, content, optGenLength);
 
                                 }
+                                catch (Exception ex)
+                                {
+                                    Log.Error(ex.ToString());
+                                }
                                 break;
                             case GUICommandType.PushLog:
+                                try
                                 {
                                     await SendLog((LogType)Convert.ToInt32(command.Data1 ?? "2"), command.Data2);
+                                }
+                                catch (Exception ex)
+                                {
+                                    Log.Error(ex.ToString());
                                 }
                                 break;
 

@@ -1,6 +1,7 @@
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Quartz;
+using Serilog;
 using System;
 using System.Threading.Tasks;
 
@@ -19,7 +20,7 @@ namespace BelleVan.Crontimer.Events
             {
 
                 var dataMap = context.JobDetail.JobDataMap;
-                // A missing Id key throws and is swallowed below; a null Id matches no row.
+                // A missing Id key throws and is logged below; a null Id matches no row.
                 var Id = (int?)dataMap["Id"];
                 using (var van = new Database.Context.VanGuard())
                 {
@@ -37,9 +38,9 @@ namespace BelleVan.Crontimer.Events
                 }
 
             }
-            catch(Exception)
+            catch(Exception ex)
             {
-
+                Log.Error(ex.ToString());
             }
         }
     }

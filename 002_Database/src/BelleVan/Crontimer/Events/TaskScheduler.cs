@@ -16,7 +16,7 @@ namespace BelleVan.Crontimer.Events
         public async Task Execute(IJobExecutionContext context)
         {
 
-            var ctx = new BelleVan.Database.Context.VanGuard();
+            using var ctx = new BelleVan.Database.Context.VanGuard();
             // The cast needs a boxed int under "Id"; anything else throws here, before the try
             // block.
             int Id = (int)context.JobDetail.JobDataMap[nameof(Id)];

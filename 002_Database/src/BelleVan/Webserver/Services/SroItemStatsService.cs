@@ -478,9 +478,9 @@ namespace BelleVan.Webserver.Services
                       // matches wins. A name with none of the tags keeps "None".
                       if(common.CodeName128.Contains("_HA_")) slotName = "Head"; else if(common.CodeName128.Contains("_CA_")||common.CodeName128.Contains("_BA_")||common.CodeName128.Contains("_LA_")) slotName="Chest"; else if(common.CodeName128.Contains("_AA_")) slotName="Shoulder"; else if(common.CodeName128.Contains("_SA_")) slotName="Legs"; else if(common.CodeName128.Contains("_FA_")) slotName="Foot"; else if(common.CodeName128.Contains("_MA_")) slotName="Hands";
                  }
-                 else if (common.TypeId3 == 1) { type = "Weapon"; slotName = "Hand"; }
-                 else if (common.TypeId3 == 2) { type = "Shield"; slotName = "Hand"; }
-                 else if (common.TypeId3 == 9) { type = "Accessory"; if(common.CodeName128.Contains("EAR")) slotName="Earring"; if(common.CodeName128.Contains("NECK")) slotName="Necklace"; if(common.CodeName128.Contains("RING")) slotName="Ring"; }
+                 else if (common.TypeId3 == 6) { type = "Weapon"; slotName = "Hand"; }
+                 else if (common.TypeId3 == 4) { type = "Shield"; slotName = "Hand"; }
+                 else if (common.TypeId3 == 5 || common.TypeId3 == 12) { type = "Accessory"; if(common.CodeName128.Contains("EAR")) slotName="Earring"; else if(common.CodeName128.Contains("NECK")) slotName="Necklace"; else if(common.CodeName128.Contains("RING")) slotName="Ring"; }
             }
              return (type, slotName, reqLvl);
         }
