@@ -1,5 +1,5 @@
 // Stand-in for the CallRoutingEndpoint types of Infobip.Api.Client, which NuGet does not serve here.
-// Only what the converter in 001_InfobipApiClientModel and its example use: the base type, its four
+// Only what the converter in Infobip.Api.Client.Model and its example use: the base type, its four
 // subclasses and the "type" discriminator they carry.
 using System.Text.Json.Serialization;
 
