@@ -19,7 +19,7 @@ public class StartTests
     public async Task ProgramServesWithoutDatabaseAndStopsOnCtrlC()
     {
         var dir = Directory.CreateTempSubdirectory("bellevan-start").FullName;
-        TestHost.CopyBuiltProgram(Path.Combine("002_Database", "src"), dir);
+        TestHost.CopyBuiltProgram(Path.Combine("BelleVan", "src"), dir);
         int port = TestHost.FreePort();
         File.WriteAllText(Path.Combine(dir, "Settings.json"), new JObject { ["Address"] = "127.0.0.1", ["Port"] = TestHost.FreePort(), ["BillingIP"] = "127.0.0.1", ["BillingPort"] = port }.ToString());
 

@@ -18,7 +18,7 @@ internal static class TestHost
         return port;
     }
 
-    /// <summary>Copies the build output of the project in <paramref name="projectFolder"/> (e.g. 003_Setting/src) into <paramref name="destination"/>.</summary>
+    /// <summary>Copies the build output of the project in <paramref name="projectFolder"/> (e.g. VanguardUpdater/src) into <paramref name="destination"/>.</summary>
     public static void CopyBuiltProgram(string projectFolder, string destination)
     {
         var built = Path.GetDirectoryName(typeof(TestHost).Assembly.Location)!

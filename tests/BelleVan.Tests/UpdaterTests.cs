@@ -18,7 +18,7 @@ public class UpdaterTests : IDisposable
     public UpdaterTests()
     {
         _app = Path.Combine(_root, "app");
-        TestHost.CopyBuiltProgram(Path.Combine("003_Setting", "src"), _app);
+        TestHost.CopyBuiltProgram(Path.Combine("VanguardUpdater", "src"), _app);
     }
 
     public void Dispose() => Directory.Delete(_root, true);
