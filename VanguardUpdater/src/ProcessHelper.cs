@@ -2,7 +2,7 @@ using System.Diagnostics;
 
 public static class ProcessHelper
 {
-    public static bool KillProcessesInDirectory(string directoryPath, bool excludeUpdate = false)
+    public static bool KillProcessesInDirectory(string directoryPath, bool excludeUpdater = false)
     {
         bool killedAny = false;
         string normalizedTarget = Path.GetFullPath(directoryPath);
@@ -31,7 +31,7 @@ public static class ProcessHelper
 
             try
             {
-                if (excludeUpdate)
+                if (excludeUpdater)
                 {
                     if (proc.ProcessName.ToLower().Contains("vanguardupdater"))
                         continue;

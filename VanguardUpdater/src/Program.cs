@@ -354,7 +354,7 @@ class Program
                     Directory.CreateDirectory(destDir);
 
                 string normalizedTarget = Path.TrimEndingDirectorySeparator(targetDir); // remove trailing \ or /
-                bool killedAny = ProcessHelper.KillProcessesInDirectory(normalizedTarget, true);
+                ProcessHelper.KillProcessesInDirectory(normalizedTarget, true);
                 File.Copy(file, destFile, true);
 
                 Logger.Success($"Replacing {destFile} complete.");
