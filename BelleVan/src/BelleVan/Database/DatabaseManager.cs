@@ -14,7 +14,7 @@ public class DatabaseManager : IDatabaseManager
     /// Static and overwritten by each instance's constructor, so the last instance built sets the
     /// strings for all contexts.
     /// </summary>
-    internal static string connectionString = "";
+    internal static string PortalConnectionString = "";
     internal static string SroVtAccountConnectionString = "";
     internal static string VanGuardConnectionString = "";
     internal static string SroVtShardConnectionString = "";
@@ -22,7 +22,7 @@ public class DatabaseManager : IDatabaseManager
     {
         /// This is a Joymax Billing Database, default name 
         /// If your billing has a different database update the connection string
-        connectionString = $"data source={Setting.SettingsManager.Settings.Address},{Setting.SettingsManager.Settings.Port};" +
+        PortalConnectionString = $"data source={Setting.SettingsManager.Settings.Address},{Setting.SettingsManager.Settings.Port};" +
                            $"initial catalog={Setting.SettingsManager.Settings.PortalDB};persist security info =True; " +
                            $"User Id={Setting.SettingsManager.Settings.Username};Password={Setting.SettingsManager.Settings.Password};" +
                            $"MultipleActiveResultSets=True;Encrypt=False;";
@@ -95,7 +95,7 @@ public class DatabaseManager : IDatabaseManager
         bool login = false;
         bool acc = false;
         bool game = false;
-        bool log = false;
+        bool shard = false;
 
         using (var db = new GB_JoymaxPortal())
         {
@@ -126,15 +126,15 @@ public class DatabaseManager : IDatabaseManager
 
         using (var db = new SILKROAD_R_SHARD())
         {
-            log = db.Database.CanConnect();
+            shard = db.Database.CanConnect();
 
-            if (!log)
+            if (!shard)
             {
                 Log.Error("Cannot connect to Shard database");
             }
         }
 
         // The portal result (login) is logged but not included in the returned value.
-        return  acc && game && log;
+        return  acc && game && shard;
     }
 }

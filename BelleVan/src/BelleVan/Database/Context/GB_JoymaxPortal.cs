@@ -12,8 +12,8 @@ public class GB_JoymaxPortal : DbContext
     public GB_JoymaxPortal(DbContextOptions<GB_JoymaxPortal> options) : base(options) { }
 
     /// <summary>
-    /// Always uses DatabaseManager.connectionString with a five-second command timeout, even when
+    /// Always uses DatabaseManager.PortalConnectionString with a five-second command timeout, even when
     /// options are passed in.
     /// </summary>
-    protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder) => optionsBuilder.UseSqlServer(DatabaseManager.connectionString, sqlOptions => sqlOptions.CommandTimeout(5));
+    protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder) => optionsBuilder.UseSqlServer(DatabaseManager.PortalConnectionString, sqlOptions => sqlOptions.CommandTimeout(5));
 }

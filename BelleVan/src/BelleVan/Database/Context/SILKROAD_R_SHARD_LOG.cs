@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using Microsoft.EntityFrameworkCore.Metadata;
 using BelleVan.Database.Models.ShardLog;
 
 namespace BelleVan.Database.Context
