@@ -10,9 +10,7 @@ public class PacketResult : IDisposable
 {
     public PacketResult(PacketData data, Packet packet, PacketResultType packetResultType = PacketResultType.Nothing)
     {
-        // The cast to object selects the object overload of PacketData rather than any overload
-        // taking PacketData.
-        Data             = new PacketData((object)data, packetResultType);
+        Data             = new PacketData(data, packetResultType);
         OverridePacket = null;
 
         // The packet is kept only for Override results; for any other type it is dropped and
@@ -25,7 +23,7 @@ public class PacketResult : IDisposable
 
     public PacketResult(Packet packet, PacketResultType packetResultType = PacketResultType.Nothing)
     {
-        Data             = new PacketData((object)null, packetResultType);
+        Data             = new PacketData(null, packetResultType);
         OverridePacket = null;
 
         if ( packetResultType == PacketResultType.Override )
@@ -43,7 +41,7 @@ public class PacketResult : IDisposable
 
     public PacketResult(PacketResultType packetResultType = PacketResultType.Nothing)
     {
-        Data = new PacketData((object)null, packetResultType);
+        Data = new PacketData(null, packetResultType);
         OverridePacket = null;
         PacketResultType = packetResultType;
     }

@@ -41,7 +41,7 @@ namespace BelleVan.Stall
                         int charId = await Utility.GetUserCharIDByName((string)session.SessionData["charname"]);
                         // Moves the character to the region and position stored for the stall
                         // account.
-                        await Utility.TeleportPlayer(charId, entry.Region, (float)entry.PosX, (float)entry.PosY, (float)entry.PosZ, 1, 1);
+                        await Utility.TeleportPlayer(charId, entry.Region, entry.PosX, entry.PosY, entry.PosZ, 1, 1);
                     }
 
 
@@ -287,14 +287,14 @@ namespace BelleVan.Stall
             {
                 // Matches all four type ids to find the group id. If there is no matching row, or
                 // no RefObjCommon row for the id, the method returns 0.
-                var networ = await context.RefFmnTidGroupMaps.FirstOrDefaultAsync(x =>
+                var tidGroupMap = await context.RefFmnTidGroupMaps.FirstOrDefaultAsync(x =>
                          x.TypeId1 == item.TypeId1 &&
                          x.TypeId2 == item.TypeId2 &&
                          x.TypeId3 == item.TypeId3 &&
                          x.TypeId4 == item.TypeId4);
-                if (networ != null)
+                if (tidGroupMap != null)
                 {
-                    return networ.TidGroupId;
+                    return tidGroupMap.TidGroupId;
                 }
             }
 

@@ -146,9 +146,8 @@ namespace BelleVan.Stall
                 {
                     session.Value.Stop();
                     await WebserverManager.SendLog(WebserverManager.LogType.Notify, $"Successfully disconnected {session.Value.SessionData["charname"]}");
-                    global::Stall.Extra.ISession ses;
                     // The entry is removed only after Stop has run.
-                    Sessions.TryRemove(Id, out ses);
+                    Sessions.TryRemove(Id, out _);
                 }
                 else
                 {
@@ -279,10 +278,10 @@ namespace BelleVan.Stall
             try
             {
                 // Opcodes with no registered handlers are ignored.
-                if (_serverHandlers.TryGetValue(packet.Opcode, out HashSet<API.Server._PacketHandler> handler))
+                if (_serverHandlers.TryGetValue(packet.Opcode, out HashSet<API.Server._PacketHandler> handlers))
                 {
                   Packet tempPacket = packet;
-                    foreach (var packetHandler in handler)
+                    foreach (var packetHandler in handlers)
                     {
                         // Each handler gets its own new read-only Packet built from the one
                         // before, so handlers don't share one instance. An exception in any
@@ -317,12 +316,11 @@ namespace BelleVan.Stall
         {
             try
             {
-                string realString = str;
                 string pwd = "";
                 MD5 m = MD5.Create();
                 // Encoding.Default is UTF-8 on .NET 8, so non-ASCII input is hashed as UTF-8
                 // bytes.
-                byte[] testbyte = m.ComputeHash(Encoding.Default.GetBytes(realString));
+                byte[] testbyte = m.ComputeHash(Encoding.Default.GetBytes(str));
                 // Each byte becomes two uppercase hex digits, padded with a leading 0 below 0x10
                 // (0x0A gives "0A", 0xAB gives "AB"), so a 16-byte hash gives 32 characters.
                 for (int n = 0; n < testbyte.Length; n++)
@@ -381,16 +379,16 @@ namespace BelleVan.Stall
                         {
                             return i;
                         }
-                        bool flag = true;
+                        bool matched = true;
                         for (int j = 1; j < searchBytes.Length; j++)
                         {
                             if (srcBytes[i + j] != searchBytes[j])
                             {
-                                flag = false;
+                                matched = false;
                                 break;
                             }
                         }
-                        if (flag)
+                        if (matched)
                         {
                             return i;
                         }
@@ -441,7 +439,7 @@ namespace BelleVan.Stall
        
         public static async Task OpenPartyMatching(string Name, global::Stall.Extra.ISession session)
         {
-            Packet pckMatching = new Packet(28777);
+            Packet pckMatching = new Packet(0x7069);
             pckMatching.WriteInt64(0);
             pckMatching.WriteInt8(7);
             pckMatching.WriteInt8(0);
@@ -460,52 +458,52 @@ namespace BelleVan.Stall
 
         public static string HexDump(byte[] buffer, int offset, int count)
         {
-            StringBuilder str1 = new StringBuilder();
-            StringBuilder str2 = new StringBuilder();
-            int num = count;
+            StringBuilder output = new StringBuilder();
+            StringBuilder asciiOutput = new StringBuilder();
+            int paddedCount = count;
             // Rounds count up to a whole row of 16, so 20 bytes give 32 cells. Cells past count
             // print as three spaces and '.'.
-            if (num % 16 != 0)
+            if (paddedCount % 16 != 0)
             {
-                num += 16 - num % 16;
+                paddedCount += 16 - paddedCount % 16;
             }
-            // Runs to num inclusive so the text column of the last row is flushed at index == num
-            // without starting a new offset.
-            for (int index = 0; index <= num; ++index)
+            // Runs to paddedCount inclusive so the text column of the last row is flushed at
+            // index == paddedCount without starting a new offset.
+            for (int index = 0; index <= paddedCount; ++index)
             {
                 if (index % 16 == 0)
                 {
                     if (index > 0)
                     {
-                        str1.AppendFormat("  {0}{1}", str2, Environment.NewLine);
-                        str2.Clear();
+                        output.AppendFormat("  {0}{1}", asciiOutput, Environment.NewLine);
+                        asciiOutput.Clear();
                     }
-                    if (index != num)
+                    if (index != paddedCount)
                     {
                         // The offset is printed in decimal, padded to 10 digits, not in hex.
-                        str1.AppendFormat("{0:d10}   ", index);
+                        output.AppendFormat("{0:d10}   ", index);
                     }
                 }
                 if (index < count)
                 {
-                    str1.AppendFormat("{0:X2} ", buffer[offset + index]);
+                    output.AppendFormat("{0:X2} ", buffer[offset + index]);
                     char ch = (char)buffer[offset + index];
                     if (!char.IsControl(ch))
                     {
-                        str2.AppendFormat("{0}", ch);
+                        asciiOutput.AppendFormat("{0}", ch);
                     }
                     else
                     {
-                        str2.Append('.');
+                        asciiOutput.Append('.');
                     }
                 }
                 else
                 {
-                    str1.Append("   ");
-                    str2.Append('.');
+                    output.Append("   ");
+                    asciiOutput.Append('.');
                 }
             }
-            return str1.ToString();
+            return output.ToString();
         }
         /// <summary>
         /// Keyed by the stall account ID, which is the same value passed as SessionData["ID"] and
