@@ -1,12 +1,3 @@
-using API.Server;
-
-using Database;
-
-using Microsoft.Data.SqlClient;
-
-using System.Buffers;
-using System.Net.Sockets;
-
 /// <summary>
 /// Values count up from 0 in declaration order, so inserting or reordering members renumbers every
 /// member after it.

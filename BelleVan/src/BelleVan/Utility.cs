@@ -370,10 +370,10 @@ namespace BelleVan
             // written as two hex digits. For example, 300 on a little-endian host gives
             // bytes 0x2C, 0x01, 0, 0 and the text "2C 01 00 00".
             byte[] bytes = BitConverter.GetBytes(nCount);
-            string result = string.Join(" ", bytes.Select(b => b.ToString("X2")));
+            string countHex = string.Join(" ", bytes.Select(b => b.ToString("X2")));
             // The fixed prefix goes before the count bytes, so the payload is the prefix followed
             // by the four formatted bytes.
-            string data = "38 00 " + result;
+            string data = "38 00 " + countHex;
 
             using (var context = new BelleVan.Database.Context.VanGuard())
                 await context.Database.ExecuteSqlRawAsync($"EXEC _ShardManagerSendPacketToPlayer {CharID}, 0x300A, '{data}'");

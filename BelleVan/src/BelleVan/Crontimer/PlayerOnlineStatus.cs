@@ -1,8 +1,8 @@
 namespace BelleVan.Crontimer
 {
     /// <summary>
-    /// Values of GameServerOnlinePlayerStatus.Status; UpdateStatics and the web pages count a
-    /// player as online with the literal 1.
+    /// Values of GameServerOnlinePlayerStatus.Status; the web pages count a player as online with
+    /// the literal 1.
     /// </summary>
     public enum PlayerOnlineStatus
     {

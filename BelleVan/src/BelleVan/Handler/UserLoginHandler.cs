@@ -49,7 +49,7 @@ public static class UserLoginHandler
         // neither the portal procedure nor TB_User.
         if (!request.Validate())
         {
-            Log.Error("Couldn't validate request. SaltKey mismatch. [Error Code: {ErrorCode}] - User: {UserId}", -65553, request.UserId);
+            Log.Error("Couldn't validate request. SaltKey mismatch. [Error Code: {ErrorCode}] - User: {UserId}", (int)LoginResponseCodeEnum.Emergency, request.UserId);
             // Emergency, not WrongPassword, so a bad payload can be told apart from bad
             // credentials.
             return new() { ReturnValue = LoginResponseCodeEnum.Emergency };
@@ -97,7 +97,6 @@ public static class UserLoginHandler
             await connection.OpenAsync();
             await using (var command = connection.CreateCommand())
             {
-                // Logic for new stored procedure
                 command.CommandText = "[dbo].[A_UserLogin]";
                 command.CommandType = System.Data.CommandType.StoredProcedure;
                 // Sizes and types must match the procedure's declared parameters, or values are
@@ -201,7 +200,7 @@ public static class UserLoginHandler
                     NickName = _nickName.Value != DBNull.Value ? (string)_nickName.Value : string.Empty,
                     VipLevel = _vipLevel.Value != DBNull.Value ? (int)_vipLevel.Value : 0,
                     VipExpireTime = _vipExpireTime.Value != DBNull.Value ? (DateTime?)_vipExpireTime.Value : null,
-                    VipType = (VipUserType)(_vipUserType.Value != DBNull.Value ? (int)(VipUserType)_vipUserType.Value : 0)
+                    VipType = (VipUserType)(_vipUserType.Value != DBNull.Value ? (int)_vipUserType.Value : 0)
                 };
             }
         }

@@ -118,9 +118,9 @@ namespace BelleVan.Crontimer.Events
 
                                         if (mod != null)
                                         {
-                                            mod.Ping = (int)iPing;
-                                            mod.OverlapCount = (int)iOverlap;
-                                            mod.OnlineUsers = (int)iOnline;
+                                            mod.Ping = iPing;
+                                            mod.OverlapCount = iOverlap;
+                                            mod.OnlineUsers = iOnline;
 
                                             // Zero is treated as "no reading yet", so the first
                                             // ping always sets the lowest.
@@ -145,14 +145,14 @@ namespace BelleVan.Crontimer.Events
                                         {
                                             await modCtx.AddAsync(new Vanguard_GUI.Database.VanGuard._PanelModulesMonitor()
                                             {
-                                                HighestPing = (int)iPing,
+                                                HighestPing = iPing,
                                                 HighestPingDate = DateTime.Now,
-                                                LowestPing = (int)iPing,
+                                                LowestPing = iPing,
                                                 LastPing = DateTime.UtcNow.ToString("o"),
                                                 ModuleID = sModuleId,
                                                 ModuleName = "TEST",
-                                                OnlineUsers = (int)iOnline,
-                                                OverlapCount = (int)iOverlap,
+                                                OnlineUsers = iOnline,
+                                                OverlapCount = iOverlap,
                                                 UndergoingUpdate = false,
                                             });
                                         }
@@ -188,8 +188,8 @@ namespace BelleVan.Crontimer.Events
                                     var channel = Convert.ToInt32(command.Data2 ?? "2");
                                     var gateway = Convert.ToInt32(command.Data3 ?? "2");
                                     var content = command.Data4 ?? "";
-                                    var optGenLength = Convert.ToInt32(command.Data5 ?? "0");
-                                    await TwilioHandler.HandleRequest(target, channel, gateway, content, optGenLength);
+                                    var otpGenLength = Convert.ToInt32(command.Data5 ?? "0");
+                                    await TwilioHandler.HandleRequest(target, channel, gateway, content, otpGenLength);
 
                                 }
                                 catch (Exception ex)

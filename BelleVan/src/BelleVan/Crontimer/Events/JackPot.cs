@@ -18,7 +18,7 @@ namespace BelleVan.Crontimer.Events
             {
                 using (var van = new Database.Context.VanGuard())
                 {
-                    await van.Database.ExecuteSqlRawAsync($"EXEC _ShardManagerJackpotWinners");
+                    await van.Database.ExecuteSqlRawAsync("EXEC _ShardManagerJackpotWinners");
                 }
             }
             catch (Exception ex)

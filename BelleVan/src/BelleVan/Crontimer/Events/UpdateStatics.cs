@@ -25,7 +25,7 @@ namespace BelleVan.Crontimer.Events
                 {
                     // Query online player count.
                     int onlinePlayers = await ctx.GameServerOnlinePlayerStatuses
-                                                 .CountAsync(x => x.Status == 1);
+                                                 .CountAsync(x => x.Status == (int)PlayerOnlineStatus.Online);
 
                     // Minute is always 0-59, so it is always a valid index into the 60 slots.
                     int minuteIndex = DateTime.Now.Minute; // Get current minute (0-59)
