@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using WatsonWebserver.Core;
-using HttpMethod = WatsonWebserver.Core.HttpMethod;
 
 namespace BelleVan.Webserver
 {

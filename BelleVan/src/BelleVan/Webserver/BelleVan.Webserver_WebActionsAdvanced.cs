@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using WatsonWebserver;
 using WatsonWebserver.Core;
 using HttpMethod = WatsonWebserver.Core.HttpMethod;
 using Serilog;
@@ -222,9 +221,9 @@ namespace BelleVan.Webserver
             if (icon.StartsWith("xxx")) icon = "icon_default.png";
             string iconPath = (icon.StartsWith("icon/")) ? "/assets/images/sro/sro/" + icon.Substring(5) : "/assets/images/sro/sro/" + icon;
 
-            var info = BelleVan.Webserver.Services.SroItemStatsService.GetItemInfo(refObjCommonEntity, refObjItemEntity, itemEntity, (byte)slot, 0); 
-            var whiteStats = BelleVan.Webserver.Services.SroItemStatsService.GetWhiteStats(refObjItemEntity, itemEntity);
-            var blueStats = BelleVan.Webserver.Services.SroItemStatsService.GetBlueStats(itemEntity);
+            var info = SroItemStatsService.GetItemInfo(refObjCommonEntity, refObjItemEntity, itemEntity, (byte)slot, 0); 
+            var whiteStats = SroItemStatsService.GetWhiteStats(refObjItemEntity, itemEntity);
+            var blueStats = SroItemStatsService.GetBlueStats(itemEntity);
 
             var dto = new AdminPlayerItemDto()
             {

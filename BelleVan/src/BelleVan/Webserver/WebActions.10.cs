@@ -49,12 +49,12 @@ namespace BelleVan.Webserver
                         // The monster's name string id is looked up in the account database's
                         // translation table; the raw string id is shown when no English text
                         // exists.
-                        string? mobParam = await gdb.RefObjCommons.Where(m => m.Id == log.DroppedMonsterRefObjID).Select(m => m.NameStrId128).FirstOrDefaultAsync();
+                        string? mobNameStrId = await gdb.RefObjCommons.Where(m => m.Id == log.DroppedMonsterRefObjID).Select(m => m.NameStrId128).FirstOrDefaultAsync();
 
-                        if (!string.IsNullOrEmpty(mobParam))
+                        if (!string.IsNullOrEmpty(mobNameStrId))
                         {
-                            var eng = await adb.RigidItemNameDescs.Where(x => x.StrId == mobParam).Select(x => x.Eng).FirstOrDefaultAsync();
-                            monsterName = !string.IsNullOrEmpty(eng) ? eng : mobParam;
+                            var eng = await adb.RigidItemNameDescs.Where(x => x.StrId == mobNameStrId).Select(x => x.Eng).FirstOrDefaultAsync();
+                            monsterName = !string.IsNullOrEmpty(eng) ? eng : mobNameStrId;
                         }
                     }
 

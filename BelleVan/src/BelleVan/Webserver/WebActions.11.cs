@@ -99,9 +99,9 @@ namespace BelleVan.Webserver
                 .Select(c => new PlayerMapDto
                 {
                     name = c.CharName16,
-                    x = (float)c.PosX,
-                    y = (float)c.PosY,
-                    z = (float)c.PosZ,
+                    x = c.PosX,
+                    y = c.PosY,
+                    z = c.PosZ,
                     region = (int)c.LatestRegion,
                     modelId = c.RefObjId
                 })

@@ -13,7 +13,7 @@ namespace BelleVan.Webserver
         private static async Task<List<MobDropDto>> SearchItemDrops(string query)
         {
             using var shardContext = new SILKROAD_R_SHARD();
-            // Step 1: Search Shard Content (Monsters)
+            // Search Shard Content (Monsters)
             var matchedContent = await shardContext.RefObjCommons
                 .Where(x => x.Service == 1 &&
                             x.ObjName128.Contains("MOB") &&
@@ -24,15 +24,14 @@ namespace BelleVan.Webserver
             // With no matching monster, return an empty list before opening the second database.
             if (!matchedContent.Any()) return new List<MobDropDto>();
             var mobIds = matchedContent.Select(x => x.Id).ToList();
-            List<int> itemIds;
-            // Step 2: Find Monster Drop Data (VanGuard)
+            // Find Monster Drop Data (VanGuard)
             using var vanContext = new VanGuard();
             var drops = await vanContext.GameServerRefMonsterDropData
                 .Where(x => mobIds.Contains(x.RefObjId))
                 .ToListAsync();
             // Distinct keeps the item lookup from repeating ids when several monsters drop the
             // same item; each drop row still yields its own result.
-            itemIds = drops.Select(x => x.RefItemId).Distinct().ToList();
+            var itemIds = drops.Select(x => x.RefItemId).Distinct().ToList();
             var itemRefs = await shardContext.RefObjCommons
                 .Where(x => itemIds.Contains(x.Id))
                 .Select(x => new { x.Id, x.CodeName128, x.AssocFileIcon128 })

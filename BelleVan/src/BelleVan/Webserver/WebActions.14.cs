@@ -34,16 +34,13 @@ namespace BelleVan.Webserver
             using var vanGuard = new BelleVan.Database.Context.VanGuard();
             using var db = new SILKROAD_R_SHARD();
 
-            // 1. Get SQL Query
+            // Get SQL Query
             var tab = await vanGuard.WebRankingTabs.FindAsync(tabId);
             // A missing tab or a blank query gives an empty result with total 0 instead of an
             // error.
             if (tab == null || string.IsNullOrWhiteSpace(tab.SqlQuery))
                 return new RankingResponse { total = 0, data = new List<RankingDTO>() };
 
-            // 2. Fetch Data using the NEW connection method
-            // ExecuteSqlRawAsync is void/int, but we need data. 
-            // We open the connection explicitly to read data.
             var simpleRankList = new List<SimpleRankingResult>();
             var conn = db.Database.GetDbConnection();
             // The connection is taken from the EF context and opened by hand because the query
@@ -90,7 +87,7 @@ namespace BelleVan.Webserver
                 }
             } // Reader and Command are safely disposed here
 
-            // 3. Search
+            // Search
             if (!string.IsNullOrEmpty(search))
             {
                 // Filtering happens in memory after every row has been read, so the stored query
@@ -103,7 +100,7 @@ namespace BelleVan.Webserver
             // Taken after the search filter, so total matches what the pager can reach.
             int total = simpleRankList.Count;
 
-            // 4. Pagination
+            // Pagination
             var pagedList = simpleRankList
                 .Skip((page - 1) * limit)
                 .Take(limit)
@@ -228,7 +225,7 @@ namespace BelleVan.Webserver
                     if (namesToCheck.Any())
                     {
                         var vipConn = db.Database.GetDbConnection();
-                        // This reuses the connection opened in step 2, which is normally still
+                        // This reuses the connection opened above, which is normally still
                         // open. The check only opens it when it is not.
                         if (vipConn.State != System.Data.ConnectionState.Open) await vipConn.OpenAsync();
 
@@ -279,9 +276,9 @@ namespace BelleVan.Webserver
                         }
                     }
                 }
-                catch (Exception ctx)
+                catch (Exception ex)
                 {
-                    Log.Error("Ranking VIP Optimization Error: " + ctx.ToString());
+                    Log.Error("Ranking VIP Optimization Error: " + ex.ToString());
                 }
                 // -----------------------
 

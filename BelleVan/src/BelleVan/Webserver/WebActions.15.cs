@@ -12,7 +12,6 @@ using System.Collections.Concurrent;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using System.Diagnostics.Metrics;
 
 namespace BelleVan.Webserver
 {
@@ -22,11 +21,11 @@ namespace BelleVan.Webserver
         {
             // Both contexts stay open for the whole loop because every log row issues its own
             // lookups against shard.
-            using var cn = new VanGuard();
+            using var vg = new VanGuard();
             using var shard = new SILKROAD_R_SHARD();
             using var account = new SILKROAD_R_ACCOUNT();
 
-            var query = cn.WebUniqueKillsLogs.AsQueryable();
+            var query = vg.WebUniqueKillsLogs.AsQueryable();
 
             // Filter by Character Name if provided
             if (!string.IsNullOrEmpty(charName))
@@ -67,11 +66,11 @@ namespace BelleVan.Webserver
                 string iconFile = mData?.AssocFileIcon128 ?? "";
 
                 // Lookup Real Name via Rigid String
-                string mobParam = await account.RigidItemNameDescs.Where(x => x.StrId == mobNameStr).Select(x => x.Eng).FirstOrDefaultAsync();
+                string mobEngName = await account.RigidItemNameDescs.Where(x => x.StrId == mobNameStr).Select(x => x.Eng).FirstOrDefaultAsync();
 
                 // The rigid-string lookup is keyed by the string id, so a missing translation
                 // shows "Unknown Identity" even when the monster row exists.
-                string mobName = mobParam ?? "Unknown Identity";
+                string mobName = mobEngName ?? "Unknown Identity";
 
                 // Determine Icon URL
                 string iconPath = "/assets/images/uniques/" + mData?.CodeName128 + ".png";
@@ -80,7 +79,7 @@ namespace BelleVan.Webserver
                 {
                     charName = kName,
                     mobName = mobName,
-                    mobId = log.UniqueRefObjID, // Populate ID
+                    mobId = log.UniqueRefObjID,
                     timeAgo = Utility.GetTimeAgo(log.Date),
                     icon = iconPath
                 });

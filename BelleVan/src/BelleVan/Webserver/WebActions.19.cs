@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using System.Drawing;
 using Serilog;
 using RestSharp;
 using Newtonsoft.Json;
@@ -19,7 +18,6 @@ using MailKit;
 using MailKit.Security;
 using MimeKit;
 using System.Security.Cryptography; 
-using StringComparison = System.StringComparison;
 
 using BelleVan.Webserver;
 
@@ -146,7 +144,7 @@ namespace BelleVan.Webserver
                                 Slot = 0,
                                 Name = name,
                                 Icon = fullIconPath,
-                                Plus = (int)(item.OptLevel ?? 0),
+                                Plus = item.OptLevel ?? 0,
                                 SoxType = itemInfo.SoxType,
                                 Type = itemInfo.ItemType,
                                 SortOfItem = itemInfo.ItemType,
@@ -184,7 +182,7 @@ namespace BelleVan.Webserver
                                 Price = marketItem.Price,
                                 SellerName = marketItem.CharName16,
                                 IconPath = fullIconPath,
-                                OptLevel = (int)(item.OptLevel ?? 0),
+                                OptLevel = item.OptLevel ?? 0,
                                 RefObjId = marketItem.RefItemId,
                                 Level = itemInfo.ReqLevel,
                                 EndDate = marketItem.EndDate,

@@ -1,18 +1,9 @@
-using RestSharp;
-using System.Text.Json.Serialization;
-using System.Security;
-using System.Security.Cryptography;
-using System.Text.Json;
-using System.Net.Mail;
 using Microsoft.EntityFrameworkCore;
-using MimeKit;
-using MailKit.Net.Smtp;
 using BelleVan.Database.Context;
 using BelleVan.Database.Models;
 using WatsonWebserver.Core;
 using Serilog;
 using HttpMethod = WatsonWebserver.Core.HttpMethod;
-using static BelleVan.Webserver.WebActions;
 
 namespace BelleVan.Webserver
 {
@@ -300,8 +291,7 @@ namespace BelleVan.Webserver
             // authentication stage never runs before these handlers. Each route also names the
             // shared exception handler.
             _server.Routes.PreAuthentication.Static.Add(HttpMethod.POST, "/web/api/login", WebLogin, WebserverManager.ExceptionHandler);
-            // Handler names are used exactly as they are declared.
-            _server.Routes.PreAuthentication.Static.Add(HttpMethod.POST, "/web/api/register", WebRegiser, WebserverManager.ExceptionHandler);
+            _server.Routes.PreAuthentication.Static.Add(HttpMethod.POST, "/web/api/register", WebRegister, WebserverManager.ExceptionHandler);
             _server.Routes.PreAuthentication.Static.Add(HttpMethod.GET, "/web/api/captcha", GetCaptcha, WebserverManager.ExceptionHandler);
             _server.Routes.PreAuthentication.Static.Add(HttpMethod.GET, "/web/api/home", GetHome, WebserverManager.ExceptionHandler);
             _server.Routes.PreAuthentication.Static.Add(HttpMethod.GET, "/web/api/download", GetDownload, WebserverManager.ExceptionHandler);

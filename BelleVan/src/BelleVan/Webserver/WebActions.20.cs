@@ -30,9 +30,9 @@ namespace BelleVan.Webserver
                     return;
                 }
 
-                using var _vGContext = new VanGuard();
-                using var _sRpContext = new SILKROAD_R_SHARD();
-                using var _sRaContext = new SILKROAD_R_ACCOUNT();
+                using var vgdb = new VanGuard();
+                using var shardDb = new SILKROAD_R_SHARD();
+                using var accountDb = new SILKROAD_R_ACCOUNT();
 
                 int silk = 0, silkGift = 0, silkPoint = 0;
                 
@@ -40,7 +40,7 @@ namespace BelleVan.Webserver
                 // with all three balances left at 0.
                 try 
                 {
-                    var conn = _sRaContext.Database.GetDbConnection();
+                    var conn = accountDb.Database.GetDbConnection();
                     await conn.OpenAsync();
                     using var cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT silk_own, silk_gift, silk_point FROM SK_Silk WHERE JID = @p0";
@@ -67,7 +67,7 @@ namespace BelleVan.Webserver
                 List<int> charIds = new List<int>();
                 try
                 {
-                    var conn = _sRpContext.Database.GetDbConnection();
+                    var conn = shardDb.Database.GetDbConnection();
                     // The shard connection may already be open from earlier use of the context, so
                     // it is opened only when needed; opening an open connection throws.
                     if (conn.State != System.Data.ConnectionState.Open) await conn.OpenAsync();
@@ -96,7 +96,7 @@ namespace BelleVan.Webserver
                 // accounts with no characters.
                 if (charIds.Any())
                 {
-                    var dbChars = await _sRpContext.Chars
+                    var dbChars = await shardDb.Chars
                         .AsNoTracking()
                         .Where(c => charIds.Contains(c.CharId) && c.Deleted == 0)
                         .Select(c => new { c.CharName16, c.CurLevel, c.RefObjId, c.GuildId, c.RemainGold, c.LastLogout })
@@ -109,7 +109,7 @@ namespace BelleVan.Webserver
                     var guildMap = new Dictionary<int, string>();
                     if (guildIds.Any())
                     {
-                        guildMap = await _sRpContext.Guilds
+                        guildMap = await shardDb.Guilds
                             .Where(g => guildIds.Contains(g.Id))
                             .ToDictionaryAsync(g => g.Id, g => g.Name);
                     }
@@ -130,7 +130,7 @@ namespace BelleVan.Webserver
 
                 string email = "";
                 // A missing account row or NULL Email both yield an empty string in the response.
-                var account = await _sRaContext.TbUsers.FirstOrDefaultAsync(u => u.Jid == session.Jid);
+                var account = await accountDb.TbUsers.FirstOrDefaultAsync(u => u.Jid == session.Jid);
                 if (account != null) email = account.Email ?? "";
 
                 var activities = new List<ActivityLogDto>();
@@ -138,7 +138,7 @@ namespace BelleVan.Webserver
                 {
                     // Each source takes only its newest 5, and the merged list is cut to 10
                     // afterwards, so one busy source can fill at most 5 of the 10 slots.
-                    var uniqueLogs = await _vGContext.WebUniqueKillsLogs
+                    var uniqueLogs = await vgdb.WebUniqueKillsLogs
                         .Where(l => charIds.Contains(l.KillerCharID))
                         .OrderByDescending(l => l.Date)
                         .Take(5)
@@ -147,14 +147,14 @@ namespace BelleVan.Webserver
                     foreach(var l in uniqueLogs) {
                         // This loop runs one or two queries per log row, so each source's Take(5)
                         // also bounds the number of lookups.
-                        var mob = await _sRpContext.RefObjCommons.FirstOrDefaultAsync(m => m.Id == l.UniqueRefObjID);
+                        var mob = await shardDb.RefObjCommons.FirstOrDefaultAsync(m => m.Id == l.UniqueRefObjID);
                         // The display name falls back to the code name, then to the id; the
                         // localized name below replaces it when found.
                         string itemName = mob?.CodeName128 ?? $"Unknown (ID: {l.UniqueRefObjID})";
                         
                         string icon = "fas fa-skull";
                         if(mob != null) {
-                            var info = await _sRaContext.RigidItemNameDescs.FirstOrDefaultAsync(t => t.StrId == mob.NameStrId128);
+                            var info = await accountDb.RigidItemNameDescs.FirstOrDefaultAsync(t => t.StrId == mob.NameStrId128);
                             if(info != null) itemName = info.Eng;
 
                             if (!string.IsNullOrEmpty(mob.AssocFileIcon128))
@@ -169,7 +169,7 @@ namespace BelleVan.Webserver
                         activities.Add(new ActivityLogDto { Type = "Unique", Message = $"Killed <span class='highlight'>{itemName}</span>", Date = l.Date, Data = itemName, Icon = icon, IsImage = icon.Contains("/") });
                     }
 
-                    var soxLogs = await _vGContext.WebLatestSoxDropLogs
+                    var soxLogs = await vgdb.WebLatestSoxDropLogs
                         .Where(l => charIds.Contains(l.CharID))
                         .OrderByDescending(l => l.Date)
                         .Take(5)
@@ -178,13 +178,13 @@ namespace BelleVan.Webserver
                     foreach(var l in soxLogs) {
                         // A drop whose item serial no longer matches an item row keeps the generic
                         // "Rare Item" name and gem icon.
-                        var itemInfo = await _sRpContext.Items.Where(i => i.Serial64 == l.Serial64).Join(_sRpContext.RefObjCommons, i => i.RefItemId, c => c.Id, (i, c) => new { c.NameStrId128, c.AssocFileIcon128, c.CodeName128 }).FirstOrDefaultAsync();
+                        var itemInfo = await shardDb.Items.Where(i => i.Serial64 == l.Serial64).Join(shardDb.RefObjCommons, i => i.RefItemId, c => c.Id, (i, c) => new { c.NameStrId128, c.AssocFileIcon128, c.CodeName128 }).FirstOrDefaultAsync();
                         
                         string itemName = "Rare Item";
                         string icon = "fas fa-gem";
                         if (itemInfo != null)
                         {
-                            var data = await _sRaContext.RigidItemNameDescs.FirstOrDefaultAsync(t => t.StrId == itemInfo.NameStrId128);
+                            var data = await accountDb.RigidItemNameDescs.FirstOrDefaultAsync(t => t.StrId == itemInfo.NameStrId128);
                             itemName = data?.Eng ?? itemInfo.CodeName128;
                             if (!string.IsNullOrEmpty(itemInfo.AssocFileIcon128))
                             {
@@ -199,7 +199,7 @@ namespace BelleVan.Webserver
                         activities.Add(new ActivityLogDto { Type = "Drop", Message = $"Obtained <span class='highlight'>{itemName}</span>", Date = l.Date, Data = itemName, Icon = icon, IsImage = icon.Contains("/") });
                     }
 
-                    var pvpLogs = await _vGContext.WebPVPKillsLogs
+                    var pvpLogs = await vgdb.WebPVPKillsLogs
                         .Where(l => charIds.Contains(l.KillerCharID))
                         .OrderByDescending(l => l.Date)
                         .Take(5)
@@ -207,7 +207,7 @@ namespace BelleVan.Webserver
 
                     foreach(var l in pvpLogs) {
                         // A victim row that no longer exists shows as "Unknown" with a font icon.
-                        var victim = await _sRpContext.Chars.Where(c => c.CharId == l.KilledCharID).Select(c => new { c.CharName16, c.RefObjId }).FirstOrDefaultAsync();
+                        var victim = await shardDb.Chars.Where(c => c.CharId == l.KilledCharID).Select(c => new { c.CharName16, c.RefObjId }).FirstOrDefaultAsync();
                         string charName = victim?.CharName16 ?? "Unknown";
                         string icon = "fas fa-user-slash";
                         if (victim != null)
@@ -240,7 +240,7 @@ namespace BelleVan.Webserver
             }
             catch (Exception ex)
             {
-                Log.Error($"GetDashboardStats Error: {ex.ToString()}");
+                Log.Error($"GetDashboardStats Error: {ex}");
                 ctx.Response.StatusCode = 500;
                 await ctx.Response.Send(JsonConvert.SerializeObject(new { Code = 500, Message = "Internal Server Error" }));
             }

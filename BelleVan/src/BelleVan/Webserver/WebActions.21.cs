@@ -11,7 +11,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Text.Json;
-using static System.Collections.Specialized.BitVector32;
 using MailKit;
 using MimeKit;
 using MailKit.Net.Smtp;
@@ -19,12 +18,9 @@ using MailKit.Security;
 using System.Net.Http.Headers;
 using System.Security.Claims;
 using Newtonsoft.Json.Linq;
-using System.Security.Policy;
 using Newtonsoft.Json.Converters;
-using static Microsoft.EntityFrameworkCore.DbLoggerCategory;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using System.Net;
-using static System.Net.WebRequestMethods;
 using System.Data;
 using System.Text.Encodings.Web;
 using Quartz.Impl;
@@ -49,10 +45,10 @@ namespace BelleVan.Webserver
             // catch must not touch it.
             try
             {
-                using VanGuard _dbContext = new();
+                using VanGuard dbContext = new();
                 // Ordering runs in the database before the projection, so the menu comes back
                 // sorted by title; an empty table yields an empty Result array, not an error.
-                var posts =await  _dbContext.WebPages
+                var posts =await  dbContext.WebPages
                     .Where(p => p.IsActive == true)
                     .OrderBy(p => p.Title)
                     .Select(p => new

@@ -436,7 +436,6 @@ namespace BelleVan.Webserver
             }
         }
 
-        // --- 5. GET UNIQUE HISTORY ---
         private static async Task GetUniqueHistory(HttpContextBase ctx)
         {
             try
@@ -458,7 +457,6 @@ namespace BelleVan.Webserver
             }
         }
 
-        // --- 6. GET GLOBAL HISTORY ---
         private static async Task GetGlobalHistory(HttpContextBase ctx)
         {
             try
@@ -478,7 +476,6 @@ namespace BelleVan.Webserver
             }
         }
 
-        // --- 7. GET SOX LOGS ---
         private static async Task GetSoxLog(HttpContextBase ctx)
         {
             try
@@ -497,7 +494,6 @@ namespace BelleVan.Webserver
             }
         }
 
-        // --- 8. GET PVP / JOB HISTORY ---
         private static async Task GetPvpLog(HttpContextBase ctx)
         {
             try

@@ -366,8 +366,7 @@ namespace BelleVan.Webserver
                         await vanContext.SaveChangesAsync();
                     }
 
-                    var db = vanContext.WebDownloadLinks;
-                    return await db.ToListAsync();
+                    return await vanContext.WebDownloadLinks.ToListAsync();
                 });
 
                 ctx.Response.StatusCode = (int)HttpStatusCode.OK;

@@ -4,10 +4,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
-using System.Security.Claims;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.Json;
 using System.Threading.Tasks;
 using WatsonWebserver.Core;
 using Newtonsoft.Json;
@@ -250,11 +248,11 @@ namespace BelleVan.Webserver
                         if (user != null)
                         {
                             string token = Guid.NewGuid().ToString();
-                            bool IsAdmin = (user.SecPrimary == 1 && user.SecContent == 1);
+                            bool isAdmin = (user.SecPrimary == 1 && user.SecContent == 1);
                             _activeTokens[token] = new UserSession
                             {
                                 Expiry = DateTime.Now.AddHours(24),
-                                IsAdmin = IsAdmin,
+                                IsAdmin = isAdmin,
                                 Username = user.StrUserId,
                                 Jid = user.Jid
                             };
@@ -268,7 +266,7 @@ namespace BelleVan.Webserver
                                 {
                                     token = token,
                                     username = user.StrUserId,
-                                    isAdmin = IsAdmin
+                                    isAdmin = isAdmin
                                 }
                             }));
                             return;
@@ -286,7 +284,7 @@ namespace BelleVan.Webserver
             }
         }
 
-        private static async Task WebRegiser(HttpContextBase ctx)
+        private static async Task WebRegister(HttpContextBase ctx)
         {
             try
             {

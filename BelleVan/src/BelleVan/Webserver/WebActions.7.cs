@@ -1,11 +1,8 @@
 using Database.SILKROAD_R_SHARD;
-using MimeKit;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
 using System.Data;
-using System.Net.NetworkInformation;
-using System.Reflection.Emit;
 using Serilog;
 using BelleVan.Database.Context;
 using BelleVan.Database.Models;
@@ -166,7 +163,6 @@ namespace BelleVan.Webserver
                     return;
                 }
                 string remoteIp = ctx.Request.Source.IpAddress;
-                // --- E. SECURITY ---
                 var allowedIps = config.Ip.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToList();
                 if (allowedIps.Any() && !allowedIps.Contains(remoteIp))
                 {

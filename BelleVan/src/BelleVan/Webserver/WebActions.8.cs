@@ -1,14 +1,7 @@
-using System.Text.Json;
-using System.Xml.Serialization;
 using Database.SILKROAD_R_ACCOUNT;
-using MailKit.Net.Smtp;
 using Microsoft.EntityFrameworkCore;
-using MimeKit;
 using Newtonsoft.Json;
-using Quartz;
-using RestSharp;
 using Serilog;
-using SilkroadSecurityAPI;
 using BelleVan.Database.Context;
 using BelleVan.Database.Models;
 using WatsonWebserver;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Quartz;
 using Serilog;
 using BelleVan.Database;
 using BelleVan.Database.Context;
@@ -8,25 +7,18 @@ using WatsonWebserver.Core;
 using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Data.SqlClient;
-using System.Net.NetworkInformation;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using System.Text.Json.Nodes;
 using System.Text;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System; // Added for BitConverter and Convert
-using System.IO; // Added for Stream
-using System.Net.Mail;
-using System.Net; // Added for NetworkCredential
-using System.Threading.Tasks; // Added for Task
+using System;
+using System.IO;
+using System.Threading.Tasks;
 using System.Linq;
-using System.Collections.Specialized; // Added for NameValueCollection
-using System.Globalization; // Added for CultureInfo
+using System.Collections.Specialized;
+using System.Globalization;
 using Microsoft.EntityFrameworkCore.Storage;
-using MailKit.Net.Smtp;
-using MailKit.Security;
-using MimeKit;
 
 namespace BelleVan.Webserver
 {

@@ -11,7 +11,7 @@ namespace BelleVan.Webserver
     public static partial class WebActions
     {
         // Issues a captcha: its code is kept in _activeCaptchas under a new id for five minutes,
-        // where WebLogin and WebRegiser check it, and is sent back drawn as an SVG image.
+        // where WebLogin and WebRegister check it, and is sent back drawn as an SVG image.
         private static async Task GetCaptcha(HttpContextBase ctx)
         {
             const string chars = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";

@@ -251,9 +251,9 @@ namespace BelleVan.Webserver
                     // reference row keeps its id and level with an empty code.
                     if (charData.Masteries != null && charData.Masteries.Any())
                     {
-                        var mIds = charData.Masteries.Select(m => m.MasteryId).ToList();
+                        var masteryIds = charData.Masteries.Select(m => m.MasteryId).ToList();
                         var dbMasteries = await ctx.RefSkillMasteries
-                            .Where(x => mIds.Contains(x.Id))
+                            .Where(x => masteryIds.Contains(x.Id))
                             .ToDictionaryAsync(x => x.Id, x => x.Code);
 
                         foreach (var m in charData.Masteries)
@@ -286,23 +286,23 @@ namespace BelleVan.Webserver
                         {
                             // Ids with no RefSkill row produce no entry, and duplicate ids in the
                             // list still return one row each.
-                            var uiNames = await ctx.RefSkills.Where(s => skillIds.Contains(s.Id))
+                            var uiSkills = await ctx.RefSkills.Where(s => skillIds.Contains(s.Id))
                                 .Select(s => new { s.Id, s.UiSkillName, s.UiIconFile, s.UiSkillToolTipDesc, s.BasicLevel })
                                 .ToListAsync();
 
-                            var uiStrIds = uiNames.Select(s => s.UiSkillName).Distinct().ToList();
-                            var uiDescIds = uiNames.Select(s => s.UiSkillToolTipDesc).Distinct().ToList();
+                            var uiStrIds = uiSkills.Select(s => s.UiSkillName).Distinct().ToList();
+                            var uiDescIds = uiSkills.Select(s => s.UiSkillToolTipDesc).Distinct().ToList();
 
                             // Skill names and tooltip descriptions are looked up in separate maps
                             // because they use separate string ids.
                             var stringMapSro = await ctxRigid.RigidItemNameDescs.Where(u => uiStrIds.Contains(u.StrId)).ToDictionaryAsync(u => u.StrId, u => u.Eng);
-                            var stringMapSro2 = await ctxRigid.RigidItemNameDescs.Where(u => uiDescIds.Contains(u.StrId)).ToDictionaryAsync(u => u.StrId, u => u.Eng);
+                            var descMapSro = await ctxRigid.RigidItemNameDescs.Where(u => uiDescIds.Contains(u.StrId)).ToDictionaryAsync(u => u.StrId, u => u.Eng);
                             
                             // The secondary string table is used only for names, as a fallback
                             // when the item name table has no entry.
                             var stringMapJt = await ctx.RefUistringMts.Where(u => uiStrIds.Contains(u.ValueCodeName128)).ToDictionaryAsync(u => u.ValueCodeName128, u => u.Value);
 
-                            foreach(var s in uiNames)
+                            foreach(var s in uiSkills)
                             {
                                 // Skill icons drop the "icon/" prefix like item icons, but are
                                 // served from /assets/images/sro/ rather than the deeper sro/sro/
@@ -318,7 +318,7 @@ namespace BelleVan.Webserver
                                 else if (stringMapJt.ContainsKey(s.UiSkillName)) resolvedName = stringMapJt[s.UiSkillName];
 
                                 var resolvedDesc = s.UiSkillToolTipDesc;
-                                if (stringMapSro2.ContainsKey(s.UiSkillToolTipDesc)) resolvedDesc = stringMapSro2[s.UiSkillToolTipDesc];
+                                if (descMapSro.ContainsKey(s.UiSkillToolTipDesc)) resolvedDesc = descMapSro[s.UiSkillToolTipDesc];
 
                                 result.ActiveSkills.Add(new PlayerSkillDto
                                 {

@@ -1,6 +1,3 @@
-using RestSharp;
-using SilkroadSecurityAPI;
-using Newtonsoft.Json;
 using System;
 using System.Linq;
 using WatsonWebserver;

@@ -1,11 +1,9 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using Serilog;
 using BelleVan.Database.Context;
-using BelleVan.Database.Models;
 using System.Threading.Tasks;
 using WatsonWebserver.Core;
 using Database.SILKROAD_R_SHARD;
@@ -92,7 +90,7 @@ namespace BelleVan.Webserver
                             .AsNoTracking()
                             .Where(x => x.CodeName128.Contains(search) || x.NameStrId128.Contains(search))
                             .Select(x => x.Id)
-                            .ToListAsync(); // Returns List<int>
+                            .ToListAsync();
 
                         searchOpIds = GetMatchingOperationIds(search);
                     }
@@ -103,7 +101,6 @@ namespace BelleVan.Webserver
                     }
                 }
 
-                // 2. QUERY CHAR LOGS
                 if (type == "All" || type == "Char")
                 {
                     var query = context.LogEventChars.AsNoTracking().Where(x => x.CharID == charId);
@@ -137,7 +134,6 @@ namespace BelleVan.Webserver
                     }).ToList();
                 }
 
-                // 3. QUERY ITEM LOGS
                 if (type == "All" || type == "Item")
                 {
                     var query = context.LogEventItems.AsNoTracking().Where(x => x.CharID == charId);
@@ -195,7 +191,6 @@ namespace BelleVan.Webserver
                 results.AddRange(charLogs);
                 results.AddRange(itemLogs);
 
-                // FINAL PAGE SLICE
                 var paginatedResults = results
                     .OrderByDescending(x => x.EventTime)
                     .Skip((page - 1) * limit)
@@ -210,7 +205,7 @@ namespace BelleVan.Webserver
             catch (Exception ex)
             {
                 // The full exception is logged, while the client only receives a generic 500 body.
-                Log.Error($"GetPlayerLogs Error: {ex.ToString()}");
+                Log.Error($"GetPlayerLogs Error: {ex}");
                 ctx.Response.StatusCode = 500;
                 await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 500, message = "Internal Server Error" }));
             }

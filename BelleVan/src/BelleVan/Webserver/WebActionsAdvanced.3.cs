@@ -2,8 +2,6 @@ using Database;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using System.Diagnostics;
-using System.Security.Cryptography;
-using System.Text;
 using BelleVan.Database.Context;
 using WatsonWebserver.Core;
 using Database.SILKROAD_R_ACCOUNT;
@@ -65,9 +63,9 @@ namespace BelleVan.Webserver
                         List<int> charIds = charList.Select(c => c.CharId).ToList();
                         // This maps CharId to the account Jid. Characters missing from the map, or
                         // whose Jid has no TbUsers row, are shown with the account "Unknown".
-                        var CharUserMap = await GetUserJidsBatch(charDb, charIds);
+                        var charUserMap = await GetUserJidsBatch(charDb, charIds);
 
-                        var userJids = CharUserMap.Values.Distinct().ToList();
+                        var userJids = charUserMap.Values.Distinct().ToList();
                         var jidMap = new Dictionary<int, string>();
                         if (userJids.Any())
                         {
@@ -81,9 +79,9 @@ namespace BelleVan.Webserver
                         foreach (var c in charList)
                         {
                             string accId = "Unknown";
-                            if (CharUserMap.ContainsKey(c.CharId) && jidMap.ContainsKey(CharUserMap[c.CharId]))
+                            if (charUserMap.ContainsKey(c.CharId) && jidMap.ContainsKey(charUserMap[c.CharId]))
                             {
-                                accId = jidMap[CharUserMap[c.CharId]];
+                                accId = jidMap[charUserMap[c.CharId]];
                             }
 
                             outList.Add(new
@@ -107,7 +105,7 @@ namespace BelleVan.Webserver
             }
             catch (Exception ex)
             {
-                Log.Error($"GetPlayersData Error: {ex}", Array.Empty<object>());
+                Log.Error($"GetPlayersData Error: {ex}");
                 ctx.Response.StatusCode = 500;
                 await ctx.Response.Send(JsonConvert.SerializeObject(new WebMessage<int, string>(500, "Internal Server Error")));
             }

@@ -1,8 +1,5 @@
 using System;
-using System.Buffers;
-using System.IO.Compression;
 using System.Linq;
-using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using WatsonWebserver.Core;
@@ -87,7 +84,7 @@ namespace BelleVan.Webserver
                     if (g != null) guildName = g.Name;
                 }
 
-                var items = new System.Collections.Generic.List<AdminPlayerItemDto>();
+                var items = new List<AdminPlayerItemDto>();
 
                 // These are inner joins, so an inventory row whose item, common reference or item
                 // reference is missing is dropped without notice rather than returned half-filled.
@@ -115,7 +112,7 @@ namespace BelleVan.Webserver
                 // than the character id.
                 if (userJid > 0)
                 {
-                    var chestItems = new System.Collections.Generic.List<dynamic>();
+                    var chestItems = new List<dynamic>();
                     // Any storage failure is only logged. The reply still succeeds with inventory
                     // and avatar items but no storage items.
                     try

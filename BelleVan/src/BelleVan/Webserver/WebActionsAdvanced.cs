@@ -4,45 +4,15 @@ using Database.SILKROAD_R_SHARD;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Serilog;
-using SilkroadSecurityAPI;
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.Common;
-using System.Formats.Asn1;
 using System.IO;
 using System.Linq;
-using System.Net.Mime;
-using System.Net.NetworkInformation;
-using System.Net.Sockets;
-using System.Net.WebSockets;
-using System.Security.Cryptography;
-using System.Security.Principal;
-using System.Text;
-using System.Text.Json;
 using System.Threading;
-using System.Threading.Channels;
 using System.Threading.Tasks;
-using System.Timers;
 using BelleVan.Database.Context;
-using BelleVan.Database.Models;
-using BelleVan.Database.Models.ShardLog;
-using BelleVan.Webserver;
-using BelleVan.Webserver.Services;
-using Convert = System.Convert;
-using DataTable = System.Data.DataTable;
-using File = System.IO.File;
-using HttpRequest = WatsonWebserver.Core.HttpRequestBase;
-using HttpResponse = WatsonWebserver.Core.HttpResponseBase;
-using JsonSerializer = System.Text.Json.JsonSerializer;
-using Path = System.IO.Path;
-using StringBuilder = System.Text.StringBuilder;
-using TimeSpan = System.TimeSpan;
-using Timer = System.Threading.Timer;
-using WatsonWebserver;
 using WatsonWebserver.Core;
-using RestSharp;
 
 namespace BelleVan.Webserver;
 
@@ -87,11 +57,10 @@ public static partial class WebActionsAdvanced
 
                 // For pet items the Data field holds the CosID; zero means no pet is attached, so
                 // an empty list is returned with a 200 status.
-                int cosId = petItem.Data; // Data field holds CosID for Pet items
+                int cosId = petItem.Data;
 
                 if (cosId == 0)
                 {
-                    // Empty
                     await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 200, message = "Success", items = new List<object>() }));
                     return;
                 }
@@ -198,7 +167,6 @@ public static partial class WebActionsAdvanced
         return ids;
     }
 
-    // --- OPTIMIZED OWNER LOOKUP (Raw SQL) ---
     private static async Task<Dictionary<long, string>> GetItemOwnersBatch(SILKROAD_R_SHARD shard, List<long> serials)
     {
         var result = new Dictionary<long, string>();
@@ -256,13 +224,13 @@ public static partial class WebActionsAdvanced
                 {
                     while (await reader.ReadAsync())
                     {
-                        long s = reader.GetInt64(0);
+                        long serial = reader.GetInt64(0);
                         string name = reader.GetString(1);
                         // A serial can appear in more than one owner source; only the first row
                         // the reader returns is kept, and later rows for the same serial are
                         // ignored.
-                        if (!result.ContainsKey(s))
-                            result.Add(s, name);
+                        if (!result.ContainsKey(serial))
+                            result.Add(serial, name);
                     }
                 }
             }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace BelleVan.Webserver
 {
-    // Shapes as WebActions.10-20 and WebActions.PlayerDetail fill them.
+    // Shapes as the WebActions handlers fill them.
 
     public class SoxLogDto
     {

@@ -1,21 +1,15 @@
 using Database.SILKROAD_R_SHARD;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
-using Quartz;
 using Serilog;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
-using System.Dynamic;
 using System.Linq;
-using System.Net.Security;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
-using BelleVan.Database;
 using BelleVan.Database.Context;
 using WatsonWebserver.Core;
-using HttpMethod = WatsonWebserver.Core.HttpMethod;
 
 namespace BelleVan.Webserver
 {
@@ -36,7 +30,7 @@ namespace BelleVan.Webserver
             // which keeps a Contains scan from matching most of the table.
             if (string.IsNullOrEmpty(query) || query.Length < 3)
             {
-                await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 200, message = "Success", data = new List<object>() })); // Return empty if too short
+                await ctx.Response.Send(JsonConvert.SerializeObject(new { status = 200, message = "Success", data = new List<object>() }));
                 return;
             }
 
@@ -88,9 +82,7 @@ namespace BelleVan.Webserver
     public class AdminPlayerItemDto
     {
         public int Slot { get; set; }
-        //MappedID
         public long ItemId { get; set; }
-        //MappedLocation
         public string Location { get; set; }
         public string Name { get; set; }
         public string Icon { get; set; }
@@ -115,9 +107,9 @@ namespace BelleVan.Webserver
         public int RefObjID { get; set; }
         public int Quantity { get; set; }
 
-        // STAT: Lists for White/Blue stats
-        public System.Collections.Generic.List<string> WhiteStats { get; set; }
-        public System.Collections.Generic.List<string> BlueStats { get; set; }
+        // Lists for White/Blue stats
+        public List<string> WhiteStats { get; set; }
+        public List<string> BlueStats { get; set; }
 
         // Props
         public int TypeId1 { get; set; }

@@ -91,8 +91,8 @@ namespace BelleVan.Webserver.Services
             if (string.IsNullOrEmpty(info.ItemType)) info.ItemType = refCommon.TypeId2 == 1 ? "Equipment" : "Item";
 
             // Degree
-            int d = (int)Math.Ceiling(refItem.ItemClass / 3.0);
-            info.Degree = $"{d} degrees";
+            int degree = (int)Math.Ceiling(refItem.ItemClass / 3.0);
+            info.Degree = $"{degree} degrees";
 
             // Race
             info.Race = refCommon.Country == 0 ? "Chinese" : "European";
@@ -169,8 +169,8 @@ namespace BelleVan.Webserver.Services
                     {
                         // The remaining time is split into whole days and hours, and minutes are
                         // dropped. For example, 90000 seconds left gives "1Day 1Hour".
-                        long m = item.Data - unixTime;
-                        var ts = TimeSpan.FromSeconds(m);
+                        long secondsLeft = item.Data - unixTime;
+                        var ts = TimeSpan.FromSeconds(secondsLeft);
                         info.TimeEnd = $"{ts.Days}Day {ts.Hours}Hour";
                     }
                 }
@@ -179,8 +179,8 @@ namespace BelleVan.Webserver.Services
             // Mastery
             if (refCommon.ReqLevelType2 > 0 && refCommon.ReqLevel2 > 0)
             {
-                 string m = MasteryNames.ContainsKey(refCommon.ReqLevelType2) ? MasteryNames[refCommon.ReqLevelType2] : "Unknown";
-                 info.MasteryLevel = $"{m} Mastery {refCommon.ReqLevel2}";
+                 string mastery = MasteryNames.ContainsKey(refCommon.ReqLevelType2) ? MasteryNames[refCommon.ReqLevelType2] : "Unknown";
+                 info.MasteryLevel = $"{mastery} Mastery {refCommon.ReqLevel2}";
             }
 
             return info;
@@ -214,7 +214,7 @@ namespace BelleVan.Webserver.Services
         {
             // A null OptLevel or Variance counts as zero, which means no level bonus and 0% on
             // every field.
-            long magParam = item.OptLevel ?? 0; 
+            long optLevel = item.OptLevel ?? 0; 
             long variance = item.Variance ?? 0;
 
             // Reads one 5-bit field of the packed variance and scales it to a 0..100 percentage.
@@ -236,23 +236,23 @@ namespace BelleVan.Webserver.Services
             {
                 // This uses variance field 4, the same field magic defense uses. Each stat reads a
                 // fixed field index, and a field can be shared between stats.
-                double min = refItem.PattackMinL + refItem.PattackInc * magParam + (refItem.PattackMinU - refItem.PattackMinL) * gap(variance, 4) / 100.0;
-                double max = refItem.PattackMaxL + refItem.PattackInc * magParam + (refItem.PattackMaxU - refItem.PattackMaxL) * gap(variance, 4) / 100.0;
+                double min = refItem.PattackMinL + refItem.PattackInc * optLevel + (refItem.PattackMinU - refItem.PattackMinL) * gap(variance, 4) / 100.0;
+                double max = refItem.PattackMaxL + refItem.PattackInc * optLevel + (refItem.PattackMaxU - refItem.PattackMaxL) * gap(variance, 4) / 100.0;
                 int g = gap(variance, 4);
                 stats.PhyAttack = $"Phy. atk. pwr. {Math.Round(min)} ~ {Math.Round(max)} (+{g}%)";
             }
 
             if (refItem.MattackMinL > 0 && refItem.MattackMaxL > 0)
             {
-                double min = refItem.MattackMinL + refItem.MattackInc * magParam + (refItem.MattackMinU - refItem.MattackMinL) * gap(variance, 5) / 100.0;
-                double max = refItem.MattackMaxL + refItem.MattackInc * magParam + (refItem.MattackMaxU - refItem.MattackMaxL) * gap(variance, 5) / 100.0;
+                double min = refItem.MattackMinL + refItem.MattackInc * optLevel + (refItem.MattackMinU - refItem.MattackMinL) * gap(variance, 5) / 100.0;
+                double max = refItem.MattackMaxL + refItem.MattackInc * optLevel + (refItem.MattackMaxU - refItem.MattackMaxL) * gap(variance, 5) / 100.0;
                 int g = gap(variance, 5);
                 stats.MagAttack = $"Mag. atk. pwr. {Math.Round(min)} ~ {Math.Round(max)} (+{g}%)";
             }
 
             if (refItem.PdL > 0)
             {
-                double val = refItem.PdL + refItem.Pdinc * magParam + (refItem.PdU - refItem.PdL) * gap(variance, 3) / 100.0;
+                double val = refItem.PdL + refItem.Pdinc * optLevel + (refItem.PdU - refItem.PdL) * gap(variance, 3) / 100.0;
                 int g = gap(variance, 3);
                 // Defense values are rounded to one decimal, while attack and rate values are
                 // rounded to whole numbers.
@@ -261,7 +261,7 @@ namespace BelleVan.Webserver.Services
 
             if (refItem.MdL > 0)
             {
-                double val = refItem.MdL + refItem.Mdinc * magParam + (refItem.MdU - refItem.MdL) * gap(variance, 4) / 100.0;
+                double val = refItem.MdL + refItem.Mdinc * optLevel + (refItem.MdU - refItem.MdL) * gap(variance, 4) / 100.0;
                 int g = gap(variance, 4);
                 stats.MagDefense = $"Mag. def. pwr. {Math.Round(val, 1)} (+{g}%)";
             }
@@ -276,14 +276,14 @@ namespace BelleVan.Webserver.Services
 
             if (refItem.ErL > 0)
             {
-                double val = refItem.ErL + refItem.Erinc * magParam + (refItem.ErU - refItem.ErL) * gap(variance, 5) / 100.0;
+                double val = refItem.ErL + refItem.Erinc * optLevel + (refItem.ErU - refItem.ErL) * gap(variance, 5) / 100.0;
                 int g = gap(variance, 5);
                 stats.Parry = $"Parry rate {Math.Round(val)} (+{g}%)";
             }
 
              if (refItem.HrL > 0)
             {
-                double val = refItem.HrL + refItem.Hrinc * magParam + (refItem.HrU - refItem.HrL) * gap(variance, 3) / 100.0;
+                double val = refItem.HrL + refItem.Hrinc * optLevel + (refItem.HrU - refItem.HrL) * gap(variance, 3) / 100.0;
                 int g = gap(variance, 3);
                 stats.Hit = $"Attack rate {Math.Round(val)} (+{g}%)";
             }
@@ -309,7 +309,7 @@ namespace BelleVan.Webserver.Services
                 double max = refItem.PastrMaxL + (refItem.PastrMaxU - refItem.PastrMaxL) * gap(variance, 1) / 100.0;
                 int g = gap(variance, 1);
                 // Reinforce values are stored in tenths of a percent, so 125 is shown as 12.5%.
-                stats.PhyReinforce = $"Phy. reinforce {Math.Round((double)(min / 10.0), 1)} % (+{g}%)";
+                stats.PhyReinforce = $"Phy. reinforce {Math.Round(min / 10.0, 1)} % (+{g}%)";
             }
 
              if (refItem.MaintMinL > 0 && refItem.MaintMaxL > 0)
@@ -317,7 +317,7 @@ namespace BelleVan.Webserver.Services
                 double min = refItem.MaintMinL + (refItem.MaintMinU - refItem.MaintMinL) * gap(variance, 2) / 100.0;
                  double max = refItem.MaintMaxL + (refItem.MaintMaxU - refItem.MaintMaxL) * gap(variance, 2) / 100.0;
                 int g = gap(variance, 2);
-                stats.MagReinforce = $"Mag. reinforce {Math.Round((double)(min / 10.0), 1)} % (+{g}%)";
+                stats.MagReinforce = $"Mag. reinforce {Math.Round(min / 10.0, 1)} % (+{g}%)";
             }
 
             if (refItem.PdstrL > 0)
@@ -326,19 +326,19 @@ namespace BelleVan.Webserver.Services
                  // later and its text replaces the line set above.
                  double val = refItem.PdstrL + (refItem.PdstrU - refItem.PdstrL) * gap(variance, 1) / 100.0; 
                  int g = gap(variance, 1);
-                 stats.PhyReinforce = $"Phy. reinforce {Math.Round((double)(val / 10.0), 1)} % (+{g}%)";
+                 stats.PhyReinforce = $"Phy. reinforce {Math.Round(val / 10.0, 1)} % (+{g}%)";
             }
              
              if (refItem.MdintL > 0)
             {
                 double val = refItem.MdintL + (refItem.MdintU - refItem.MdintL) * gap(variance, 2) / 100.0;
                 int g = gap(variance, 2);
-                stats.MagReinforce = $"Mag. reinforce {Math.Round((double)(val / 10.0), 1)} % (+{g}%)";
+                stats.MagReinforce = $"Mag. reinforce {Math.Round(val / 10.0, 1)} % (+{g}%)";
             }
 
              if (refItem.ParL > 0)
             {
-                double val = refItem.ParL + refItem.Parinc * magParam + (refItem.ParU - refItem.ParL) * gap(variance, 0) / 100.0;
+                double val = refItem.ParL + refItem.Parinc * optLevel + (refItem.ParU - refItem.ParL) * gap(variance, 0) / 100.0;
                 int g = gap(variance, 0);
                 // Absorption is also stored in tenths, so a value of 45 is shown as "4.5%".
                 stats.PhyAbsorption = $"Phy. absorption {Math.Round(val / 10.0, 1)}% (+{g}%)";
@@ -346,7 +346,7 @@ namespace BelleVan.Webserver.Services
             
             if (refItem.MarL > 0)
             {
-                double val = refItem.MarL + refItem.Marinc * magParam + (refItem.MarU - refItem.MarL) * gap(variance, 1) / 100.0;
+                double val = refItem.MarL + refItem.Marinc * optLevel + (refItem.MarU - refItem.MarL) * gap(variance, 1) / 100.0;
                 int g = gap(variance, 1);
                 stats.MagAbsorption = $"Mag. absorption {Math.Round(val / 10.0, 1)}% (+{g}%)";
             }
@@ -377,9 +377,9 @@ namespace BelleVan.Webserver.Services
 
              var skippedOpts = new HashSet<string> { "MATTR_PET_RESIST_FEAR", "MATTR_PET_RESIST_SLEEP" };
 
-             for (int boOpt = 0; boOpt < 12; boOpt++)
+             for (int i = 0; i < 12; i++)
              {
-                long complex = mParams[boOpt];
+                long complex = mParams[i];
                 // A value of zero or one carries no option. Nulls were already turned into zero
                 // when the array was built, so empty slots end up here too.
                 if (complex <= 1) continue;
@@ -586,15 +586,15 @@ namespace BelleVan.Webserver.Services
         /// </summary>
         private static void PopulateDefinitions()
         {
-            PopulatePart1();
-            PopulatePart2();
-            PopulatePart3();
-            PopulatePart4();
-            PopulatePart5();
-            PopulatePart6();
+            PopulateIds495To594();
+            PopulateIds395To494();
+            PopulateIds295To394();
+            PopulateIds195To294();
+            PopulateIds95To194();
+            PopulateIds1To94();
         }
 
-        private static void PopulatePart1()
+        private static void PopulateIds495To594()
         {
             // Entries whose text equals their name have no placeholder, so the raw option name is
             // shown. Ids 568-594 are one tier of resistances and stats with mLevel 15, plus title
@@ -703,7 +703,7 @@ namespace BelleVan.Webserver.Services
             MagOptDefinitions[495] = new MagOptDefinition { Name = "MATTR_PET_RESIST_ZOMBIE", Desc = "MATTR_PET_RESIST_ZOMBIE", mLevel = 4, Extension = "", SortKey = 0 };
         }
 
-        private static void PopulatePart2()
+        private static void PopulateIds395To494()
         {
             MagOptDefinitions[494] = new MagOptDefinition { Name = "MATTR_PET_RESIST_ZOMBIE", Desc = "MATTR_PET_RESIST_ZOMBIE", mLevel = 3, Extension = "", SortKey = 0 };
             MagOptDefinitions[493] = new MagOptDefinition { Name = "MATTR_PET_RESIST_ZOMBIE", Desc = "MATTR_PET_RESIST_ZOMBIE", mLevel = 2, Extension = "", SortKey = 0 };
@@ -808,7 +808,7 @@ namespace BelleVan.Webserver.Services
             MagOptDefinitions[395] = new MagOptDefinition { Name = "MATTR_TRADE_STR_2", Desc = "Str %desc% Increase", mLevel = 1, Extension = "", SortKey = 0 };
         }
 
-        private static void PopulatePart3()
+        private static void PopulateIds295To394()
         {
             MagOptDefinitions[394] = new MagOptDefinition { Name = "MATTR_TRADE_STR", Desc = "Str %desc% Increase", mLevel = 2, Extension = "", SortKey = 0 };
             MagOptDefinitions[393] = new MagOptDefinition { Name = "MATTR_TRADE_STR", Desc = "Str %desc% Increase", mLevel = 1, Extension = "", SortKey = 0 };
@@ -917,7 +917,7 @@ namespace BelleVan.Webserver.Services
             MagOptDefinitions[295] = new MagOptDefinition { Name = "MATTR_REGENHPMP", Desc = "HP recovery/MP recovery %desc%", mLevel = 3, Extension = "", SortKey = 0 };
         }
 
-        private static void PopulatePart4()
+        private static void PopulateIds195To294()
         {
             MagOptDefinitions[294] = new MagOptDefinition { Name = "MATTR_REGENHPMP", Desc = "HP recovery/MP recovery %desc%", mLevel = 2, Extension = "", SortKey = 0 };
             MagOptDefinitions[293] = new MagOptDefinition { Name = "MATTR_REGENHPMP", Desc = "HP recovery/MP recovery %desc%", mLevel = 1, Extension = "", SortKey = 0 };
@@ -1023,7 +1023,7 @@ namespace BelleVan.Webserver.Services
             MagOptDefinitions[195] = new MagOptDefinition { Name = "MATTR_ATHANASIA", Desc = "Immortal (%desc% Time/times)", mLevel = 8, Extension = "", SortKey = 8 };
         }
 
-        private static void PopulatePart5()
+        private static void PopulateIds95To194()
         {
             MagOptDefinitions[194] = new MagOptDefinition { Name = "MATTR_ATHANASIA", Desc = "Immortal (%desc% Time/times)", mLevel = 7, Extension = "", SortKey = 8 };
             MagOptDefinitions[193] = new MagOptDefinition { Name = "MATTR_RESIST_ZOMBIE", Desc = "ZombieHour %desc%% Reduce", mLevel = 12, Extension = "", SortKey = 7 };
@@ -1127,7 +1127,7 @@ namespace BelleVan.Webserver.Services
             MagOptDefinitions[95] = new MagOptDefinition { Name = "MATTR_HR", Desc = "Attack rate %desc%% Increase", mLevel = 4, Extension = "", SortKey = 7 };
         }
 
-        private static void PopulatePart6()
+        private static void PopulateIds1To94()
         {
             MagOptDefinitions[94] = new MagOptDefinition { Name = "MATTR_HR", Desc = "Attack rate %desc%% Increase", mLevel = 3, Extension = "", SortKey = 7 };
             MagOptDefinitions[93] = new MagOptDefinition { Name = "MATTR_HR", Desc = "Attack rate %desc%% Increase", mLevel = 2, Extension = "", SortKey = 7 };
