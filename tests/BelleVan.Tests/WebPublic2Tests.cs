@@ -7,7 +7,7 @@ using Xunit;
 namespace BelleVan.Tests
 {
     /// <summary>
-    /// The routed handlers of WebActions.18-21 through the started site (WebPublicFixture:
+    /// The routed handlers of WebActions.Characters, .Consignment, .Dashboard and .PagesNav through the started site (WebPublicFixture:
     /// WebserverManager.Start on a free port of 127.0.0.1), with no database server behind it.
     /// </summary>
     [Collection("static")]

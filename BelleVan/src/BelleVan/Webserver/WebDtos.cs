@@ -1,7 +1,7 @@
 namespace BelleVan.Webserver
 {
-    // Request and response shapes of the public site's handlers (WebActions.3 to .9), each with
-    // the members its handler reads or fills.
+    // Request and response shapes of the public site's handlers, each with the members its
+    // handler reads or fills.
 
     /// <summary>
     /// A signed-in web user, kept in WebActions._activeTokens under its token.

@@ -1,4 +1,4 @@
-// Moved aside unchanged from BelleVan/Webserver/WebActions.4.cs: the routed GetMapPlayers body reads SILKROAD_R_SHARD.Characters/RefObjID, SroTools.ConvertPosition, GetJobCode and PlayerMapData, found nowhere else; the route now takes its data from GetLivePlayers (WebActions.11).
+// Moved aside unchanged from BelleVan/Webserver/WebActions.GuildsAndRanking.cs: the routed GetMapPlayers body reads SILKROAD_R_SHARD.Characters/RefObjID, SroTools.ConvertPosition, GetJobCode and PlayerMapData, found nowhere else; the route now takes its data from GetLivePlayers (WebActions.LivePlayers).
 using System;
 using System.Collections.Generic;
 using System.IO;

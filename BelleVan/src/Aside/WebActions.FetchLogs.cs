@@ -1,7 +1,7 @@
-// Moved aside unchanged from BelleVan/Webserver/WebActions.7.cs: FetchUniqueLogs, FetchSoxLogs, FetchPvpLogs and FetchJobLogs read the
+// Moved aside unchanged from BelleVan/Webserver/WebActions.Votes.cs: FetchUniqueLogs, FetchSoxLogs, FetchPvpLogs and FetchJobLogs read the
 // VanGuard sets WebLatestUniques/WebLatestSoxes/WebLatestPvps/WebLatestJobs and columns found nowhere else; the routes unique-history,
-// sox-log, pvp-log and job-log now take GetRecentUniquesInternal (WebActions.15), GetLatestSoxDropLogs (WebActions.10),
-// GetLatestPvPKillsAsync and GetLatestJobKillsAsync (WebActions.16).
+// sox-log, pvp-log and job-log now take GetRecentUniquesInternal (WebActions.UniqueLogs), GetLatestSoxDropLogs (WebActions.SoxDropLogs),
+// GetLatestPvPKillsAsync and GetLatestJobKillsAsync (WebActions.PvpJobKills).
 using Database.SILKROAD_R_SHARD;
 using MimeKit;
 using Newtonsoft.Json;

@@ -1,4 +1,4 @@
-// Moved aside unchanged from BelleVan/Webserver/WebActions.4.cs: the MySQL-syntax GetRanking body (LIMIT/OFFSET via MySQL.ExecuteReader, VanGuard Configurations/Accounts, RankingResponse{CurrentPage,TotalPages,command,tabid,Message}); the route now takes its data from GetRankingListById (WebActions.14).
+// Moved aside unchanged from BelleVan/Webserver/WebActions.GuildsAndRanking.cs: the MySQL-syntax GetRanking body (LIMIT/OFFSET via MySQL.ExecuteReader, VanGuard Configurations/Accounts, RankingResponse{CurrentPage,TotalPages,command,tabid,Message}); the route now takes its data from GetRankingListById (WebActions.Ranking).
 using System;
 using System.Collections.Generic;
 using System.IO;
