@@ -35,7 +35,7 @@ internal static class Program
         var scheduler = await new StdSchedulerFactory().GetScheduler();
         await Schedule<CommandExecutor>(scheduler, "0/5 * * * * ?");
         await Schedule<MacroLimitTracker>(scheduler, "0 * * * * ?");
-        await Schedule<UpdateStatics>(scheduler, "0 * * * * ?");
+        await Schedule<UpdateStatistics>(scheduler, "0 * * * * ?");
         await Schedule<MacroLimitReset>(scheduler, "0 0 0 * * ?");
         await Schedule<JackPot>(scheduler, "0 0 0 * * ?");
         try

@@ -53,7 +53,7 @@ namespace BelleVan.Tests
             return new JobExecutionContextImpl(null, new TriggerFiredBundle(detail, trigger, null, false, DateTimeOffset.UtcNow, null, null, null), job);
         }
 
-        public static TheoryData<IJob> JobsWithTheirOwnCatch => new() { new EventExecuter(), new JackPot(), new MacroLimitReset(), new MacroLimitTracker(), new UpdateStatics() };
+        public static TheoryData<IJob> JobsWithTheirOwnCatch => new() { new EventExecuter(), new JackPot(), new MacroLimitReset(), new MacroLimitTracker(), new UpdateStatistics() };
 
         [Theory]
         [MemberData(nameof(JobsWithTheirOwnCatch))]
@@ -92,19 +92,19 @@ namespace BelleVan.Tests
         }
 
         [Fact]
-        public async Task UpdateStaticsSlotsAreSeededCopiedAndKeptWhenTheCountFails()
+        public async Task UpdateStatisticsSlotsAreSeededCopiedAndKeptWhenTheCountFails()
         {
-            UpdateStatics.InitializeAll(7);
-            var snapshot = UpdateStatics.GetSnapshot();
+            UpdateStatistics.InitializeAll(7);
+            var snapshot = UpdateStatistics.GetSnapshot();
             Assert.Equal(Enumerable.Repeat(7, 60), snapshot);
 
             // A snapshot is a copy.
             snapshot[0] = 99;
-            Assert.Equal(7, UpdateStatics.GetSnapshot()[0]);
+            Assert.Equal(7, UpdateStatistics.GetSnapshot()[0]);
 
             // A run whose count fails leaves every slot, the current minute's and the later ones.
-            await new UpdateStatics().Execute(Fire(new UpdateStatics()));
-            Assert.Equal(Enumerable.Repeat(7, 60), UpdateStatics.GetSnapshot());
+            await new UpdateStatistics().Execute(Fire(new UpdateStatistics()));
+            Assert.Equal(Enumerable.Repeat(7, 60), UpdateStatistics.GetSnapshot());
             Assert.Contains(_log.Events, e => e.Level == LogEventLevel.Error);
         }
 

@@ -42,7 +42,7 @@ namespace BelleVan.Tests
             Assert.Contains("FROM [_Char]", chars);
             Assert.Contains("[CharID]", chars);
 
-            // PlayerUtils.GetItemSlotAndDataByRefItemIDA
+            // PlayerUtils.GetItemSlotAndDataByRefItemID
             var slot = (from inv in shard.Inventories
                         join item in shard.Items on inv.ItemId equals item.Id64
                         where item.RefItemId == refItemId && inv.CharId == charId

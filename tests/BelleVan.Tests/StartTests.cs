@@ -41,7 +41,7 @@ public class StartTests
 
             var output = Log();
             Assert.Contains("Failed to connect to database", output);
-            foreach (var job in new[] { "CommandExecutor", "MacroLimitTracker", "MacroLimitReset", "UpdateStatics", "JackPot" })
+            foreach (var job in new[] { "CommandExecutor", "MacroLimitTracker", "MacroLimitReset", "UpdateStatistics", "JackPot" })
                 Assert.Contains($"Scheduled {job}", output);
             Assert.Contains("Starting the voice relay", output);
 

@@ -1,8 +1,7 @@
 namespace BelleVan.Crontimer
 {
     /// <summary>
-    /// Values of GameServerOnlinePlayerStatus.Status; the web pages count a player as online with
-    /// the literal 1.
+    /// Values of GameServerOnlinePlayerStatus.Status.
     /// </summary>
     public enum PlayerOnlineStatus
     {

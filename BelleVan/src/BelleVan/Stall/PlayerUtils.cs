@@ -100,7 +100,7 @@ namespace BelleVan.Stall
                 int charId = await Utility.GetUserCharIDByName((string)session.SessionData["charname"]);
                 foreach (var entry in entries)
                 {
-                    var itemInfo = await GetItemSlotAndDataByRefItemIDA(charId, entry.RefObjID);
+                    var itemInfo = await GetItemSlotAndDataByRefItemID(charId, entry.RefObjID);
                     // If the item does not exist or the quantity is less than what's needed
                     if (itemInfo == null ||
                         !itemInfo.Value.Slot.HasValue ||
@@ -113,7 +113,7 @@ namespace BelleVan.Stall
                 }
             }
         }
-        public async Task<(int? Slot, int? Data)?> GetItemSlotAndDataByRefItemIDA(int charID, int refItemID)
+        public async Task<(int? Slot, int? Data)?> GetItemSlotAndDataByRefItemID(int charID, int refItemID)
         {
             using var shardContext = new SILKROAD_R_SHARD();
 
@@ -152,7 +152,7 @@ namespace BelleVan.Stall
 
                     foreach (var entry in entries)
                     {
-                        var itemInfo = await GetItemSlotAndDataByRefItemIDA(charId, entry.RefObjID);
+                        var itemInfo = await GetItemSlotAndDataByRefItemID(charId, entry.RefObjID);
                         // Items with no inventory stack are skipped but still use up their index,
                         // so each listed item's stall index is its position in entries.
                         if (itemInfo == null || !itemInfo.Value.Slot.HasValue)
@@ -238,7 +238,7 @@ namespace BelleVan.Stall
 
 
                             int charId = await Utility.GetUserCharIDByName((string)session.SessionData["charname"]);
-                            var itemInfo = await GetItemSlotAndDataByRefItemIDA(charId, item.RefObjID);
+                            var itemInfo = await GetItemSlotAndDataByRefItemID(charId, item.RefObjID);
                             if (itemInfo != null &&
                                 itemInfo.Value.Slot.HasValue)
                             {

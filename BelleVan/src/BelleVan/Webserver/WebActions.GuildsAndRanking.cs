@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Serilog;
+using BelleVan.Crontimer;
 using BelleVan.Database.Context;
 using WatsonWebserver.Core;
 
@@ -61,7 +62,7 @@ public static partial class WebActions
                     if (guild == null) return null;
 
                     var onlinePlayers = await vanContext.GameServerOnlinePlayerStatuses
-                        .Where(x => x.Status == 1)
+                        .Where(x => x.Status == (int)PlayerOnlineStatus.Online)
                         .Select(x => x.CharName)
                         .ToListAsync();
 

@@ -11,6 +11,7 @@ using WatsonWebserver.Core;
 using Newtonsoft.Json;
 using Serilog;
 using BelleVan.Database;
+using BelleVan.Crontimer;
 using BelleVan.Database.Context;
 
 namespace BelleVan.Webserver
@@ -28,7 +29,7 @@ namespace BelleVan.Webserver
                         return (
                             accounts: await context.TbUsers.CountAsync(),
                             guilds: await shardContext.Guilds.CountAsync(),
-                            players: await vanContext.GameServerOnlinePlayerStatuses.CountAsync(x => x.Status == 1)
+                            players: await vanContext.GameServerOnlinePlayerStatuses.CountAsync(x => x.Status == (int)PlayerOnlineStatus.Online)
                         );
                 });
 

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using BelleVan.Crontimer;
 using BelleVan.Database.Context;
 
 namespace BelleVan.Webserver
@@ -76,7 +77,7 @@ namespace BelleVan.Webserver
 
             var onlineUsers = await vanguardDB.GameServerOnlinePlayerStatuses
                 .AsNoTracking()
-                .Where(x => x.Status == 1)
+                .Where(x => x.Status == (int)PlayerOnlineStatus.Online)
                 .Select(x => x.CharName)
                 .ToListAsync();
 

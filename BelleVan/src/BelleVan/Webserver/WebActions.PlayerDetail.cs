@@ -8,6 +8,7 @@ using BelleVan.Webserver.Services;
 using Microsoft.EntityFrameworkCore;
 using Setting;
 using Database.SILKROAD_R_SHARD;
+using BelleVan.Crontimer;
 using Serilog;
 
 namespace BelleVan.Webserver
@@ -26,7 +27,7 @@ namespace BelleVan.Webserver
             {
                 // Online state is read before the character lookup, so it is queried even when the
                 // name does not exist; only status 1 counts as online.
-                isOnline = await ctxVan.GameServerOnlinePlayerStatuses.AnyAsync(x => x.CharName == charName && x.Status == 1);
+                isOnline = await ctxVan.GameServerOnlinePlayerStatuses.AnyAsync(x => x.CharName == charName && x.Status == (int)PlayerOnlineStatus.Online);
 
                 var charData = await ctx.Chars.AsNoTracking()
                     .Where(c => c.CharName16 == charName)

@@ -11,7 +11,7 @@ namespace BelleVan.Crontimer.Events
     /// Writes the count of rows with Status == 1 into the slot for the current local minute. The
     /// array is static, so every run shares it.
     /// </summary>
-    public class UpdateStatics : IJob
+    public class UpdateStatistics : IJob
     {
         // Online player count per minute of the current hour.
         private static readonly int[] MinuteOnlinePlayerCounts = new int[60];
@@ -79,7 +79,7 @@ namespace BelleVan.Crontimer.Events
                     MinuteOnlinePlayerCounts[i] = initialValue; // Set all values to the same count
                 }
             }
-            Log.Information($"[UpdateStatics] Initialized all hours with {initialValue} online players.");
+            Log.Information($"[UpdateStatistics] Initialized all hours with {initialValue} online players.");
         }
     }
 }
