@@ -318,7 +318,7 @@ namespace BelleVan.Stall
             {
                 string pwd = "";
                 MD5 m = MD5.Create();
-                // Encoding.Default is UTF-8 on .NET 8, so non-ASCII input is hashed as UTF-8
+                // Encoding.Default is UTF-8 on .NET, so non-ASCII input is hashed as UTF-8
                 // bytes.
                 byte[] testbyte = m.ComputeHash(Encoding.Default.GetBytes(str));
                 // Each byte becomes two uppercase hex digits, padded with a leading 0 below 0x10
